@@ -1,0 +1,33 @@
+using System;
+
+namespace BattleSystem
+{
+    public class RoleCountCondition : Condition
+    {
+        public RoleCountCondition(BattleRoleAIConditionConfig config)
+            : base(config)
+        {
+            string[] ints = _config.addValue.Split('#');
+        }
+
+        /// <summary>
+        /// Compares how many roles target A chooses against the target; in relative mode that is a
+        /// percentage of target B's count, which is 0 when B is unset or returns null.
+        /// </summary>
+        public override bool Check()
+        {
+            int target = 0;
+            var AIRoles = _chooseTargetA.Choose(_scene, null, _AIRole, _selfRoles, _enemyRoles);
+            if (_chooseTargetB != null)
+            {
+                var selfRoles = _chooseTargetB.Choose(_scene, null, _AIRole, _selfRoles, _enemyRoles);
+                if (selfRoles != null)
+                {
+                    target = selfRoles.Length;
+                }
+            }
+
+            return Compare(AIRoles.Length, GetRealTarget(target)) && base.Check();
+        }
+    }
+}
