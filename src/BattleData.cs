@@ -265,7 +265,7 @@ namespace BattleSystem
 
                 // A scene that is over but has no winner side keeps updating; the loop only
                 // advances on a decided result.
-                if (scene.IsOver && scene.Result != BattleDef.ECampType.eCampType_None)
+                if (scene.IsOver && scene.Result != BattleDef.ECampType.none)
                 {
                     FightOver(scene);
                     // _result keeps the last decided scene, so the series result is the first

@@ -327,7 +327,7 @@ namespace BattleSystem
                 // Loops until the scene is over and has a real result; an over scene with a null
                 // result keeps updating.
                 _battleScene.Update();
-            } while (_battleScene.IsOver == false || _battleScene.Result == BattleDef.ECampType.eCampType_Null);
+            } while (_battleScene.IsOver == false || _battleScene.Result == BattleDef.ECampType.none);
 
             FightOver(_battleScene);
             _result = _battleScene.Result;
