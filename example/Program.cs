@@ -38,7 +38,7 @@ class Program
             BattleDef.EBattleDataType.Mission, BattleDef.EBattleSceneType.None, 3000, 3000, 12345, 20,
             (BattleDef.EFormationType)1, BattleDef.EFormationDirection.left);
         scene.Start();
-        while (!scene.IsOver)
+        while (!scene.IsOver || scene.Result == BattleDef.ECampType.none)
         {
             scene.Update();
         }
