@@ -153,6 +153,8 @@ namespace BattleSystem
     public enum EBufferDebufferType
     {
         None,
+        Buffer,
+        Debuffer,
     }
 
     public enum EBufferValueType

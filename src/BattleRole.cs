@@ -316,6 +316,7 @@ namespace BattleSystem {
                         continue;
                     }
                     Buffer buffer = _roleData.PerpetualBuffers[i].NewBuffer();
+                    buffer.SetRole(this, this);
                     _bufferList.Add(buffer);
                 }
             }

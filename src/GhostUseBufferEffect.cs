@@ -25,7 +25,7 @@ namespace BattleSystem
 
         public void Update(BattleScene battleScene, GhostBattleSkill skill)
         {
-            if (_stateType > BattleDef.EEffectStateType.eState_ChooseTargeted && _stateType < BattleDef.EEffectStateType.eState_Attacked)
+            if (_stateType >= BattleDef.EEffectStateType.eState_ChooseTargeted && _stateType < BattleDef.EEffectStateType.eState_Attacked)
             {
                 _currentFrame--;
                 // Buffers land on bulletHitFrame, counted down from Frame, and the effect ends
