@@ -294,7 +294,7 @@ namespace BattleSystem
             BattleDef.EFormationDirection _formationDirection = sceneData.FormationDirection;
 
             MultiBattleScene battleScene = new MultiBattleScene();
-            battleScene.InitMultiBattle(_datasList, _ghostList, datasList, ghostList, battleDataType, _type, _allFightScore, sceneData.RoleContainerData.FightSource, _seed, _maxRound, _formationType, _formationDirection, false, BOSS_INDEX);
+            battleScene.InitMultiBattle(_datasList, _ghostList, datasList, ghostList, battleDataType, _type, _allFightScore, sceneData.RoleContainerData.FightSource, _seed, _maxRound, _formationType, _formationDirection, false, _mineTeamIndex);
             return battleScene;
         }
 

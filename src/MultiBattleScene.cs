@@ -331,8 +331,9 @@ namespace BattleSystem
         }
 
         /// <summary>
-        /// For attackers the base sum is run once per team by pointing _attackers at each team in
-        /// turn; that leaves _attackers on the last non-null team afterwards.
+        /// For attackers the base sum is run once per team by pointing _attackers and
+        /// _attackGhostDatas at each team in turn; that leaves them on the last non-null team
+        /// afterwards.
         /// </summary>
         public override int GetCampHurt(BattleDef.ECampType campType)
         {
@@ -344,17 +345,17 @@ namespace BattleSystem
                     if (_multiAttackers[i] != null)
                     {
                         _attackers = _multiAttackers[i];
+                        _attackGhostDatas = _multiAttackGhostDatas[i];
                         hurt += base.GetCampHurt(campType);
                     }
                 }
             }
             else
             {
-                // Defense damage only counts the team _defensers currently points at, which is the
-                // boss team once the boss mode is set up, plus any ghost skill damage from that
-                // team.
-                BattleRole[] roles = _defensers;
-                GhostData[] datas = _defenseGhostDatas;
+                // Defense damage counts the boss team, plus any ghost skill damage from that team;
+                // _defensers can't be read for it, since UpdateSubsitution moves it every frame.
+                BattleRole[] roles = _multiDefenses[BOSS_INDEX];
+                GhostData[] datas = _multiDefenseGhostDatas[BOSS_INDEX];
                 if (roles != null)
                 {
                     for (int i = 0; i < roles.Length; i++)
@@ -735,7 +736,8 @@ namespace BattleSystem
 
         /// <summary>
         /// Never queues the skill locally and always returns false; it only sends a sync request
-        /// when the tag is set, then clears the tag so it is not sent twice.
+        /// when the tag is set, or while the spirit has not fired and so has no skill to hold the
+        /// tag, then clears the tag so it is not sent twice.
         /// </summary>
         public bool AddGhostBattleSkillByMine(BattleDef.ECampType campType, string uid, bool auto)
         {
@@ -743,9 +745,12 @@ namespace BattleSystem
             GhostData data = GetGhostData(uid);
             if (check)
             {
-                if (data.Skill.IsMultiTagSkill)
+                if (data.Skill == null || data.Skill.IsMultiTagSkill)
                 {
-                    data.Skill.IsMultiTagSkill = false;
+                    if (data.Skill != null)
+                    {
+                        data.Skill.IsMultiTagSkill = false;
+                    }
                     SynchroToServer(uid, null, SynchroRoleData.eSkillType.AngerSkill);
                 }
             }
@@ -1354,7 +1359,11 @@ namespace BattleSystem
         private void AddGhostBattleSkillSynchro(string uid)
         {
             BattleDef.ECampType campType = GetGhostDataCampType(uid);
-            GetGhostData(uid).Skill.IsMultiTagSkill = true;
+            GhostData data = GetGhostData(uid);
+            if (data.Skill != null)
+            {
+                data.Skill.IsMultiTagSkill = true;
+            }
             AddGhostBattleSkill(campType, uid, false);
         }
         #endregion 
