@@ -1519,11 +1519,11 @@ namespace BattleSystem
 			BattleRole role=null;
 			if (isAttacker)
 			{
-				role=AddAttacker(roleData);
+				role=AddAttacker(roleData, false);
 			}
 			else
 			{
-				role=AddDefenser(roleData);
+				role=AddDefenser(roleData, false);
 			}
 			Substitution substitution=new Substitution(role, "");
 			_substitutionList.Add(substitution);

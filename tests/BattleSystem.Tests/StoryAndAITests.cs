@@ -59,8 +59,10 @@ namespace BattleSystem.Tests
             Assert.Equal("11", a1.AngerSkillID);
 
             scene.AddSubstitutionByStory(TestData.Fighter("a2", Attack, 2), true);
+            Assert.Null(scene.Attackers[2]);
             TestData.RunFrames(scene, Substitution.FRAME + 1);
             Assert.Equal("a2", scene.Attackers[2].Uid);
+            Assert.Single(scene.AllAttacker, r => r.Uid == "a2");
 
             scene.SetWaitForStory(true);
             TestData.RunFrames(scene, 60);
