@@ -12,8 +12,7 @@ namespace BattleSystem
 
         /// <summary>
         /// Child AIs with queue -1 each get their own group. Others join the group at their queue
-        /// index, which must already exist in _childAIs, since the list starts empty and is never
-        /// padded.
+        /// index; the list is padded with empty groups up to that index.
         /// </summary>
         public BattleRoleAI(string id, BattleScene scene, BattleRole role)
         {
@@ -26,6 +25,10 @@ namespace BattleSystem
                 childAIConfig = Config.get<BattleRoleChildAIConfig>(_config.childids[i]);
                 if (childAIConfig.queue != -1)
                 {
+                    while (_childAIs.Count <= childAIConfig.queue)
+                    {
+                        _childAIs.Add(new List<BattleRoleChildAI>());
+                    }
                     if (_childAIs[childAIConfig.queue] == null)
                     {
                         _childAIs[childAIConfig.queue] = new List<BattleRoleChildAI>();

@@ -41,7 +41,10 @@ namespace BattleSystem
 
         public void Init(BattleScene scene, BattleRole role)
         {
-            _condition.SetBattleScene(scene, role);
+            if (_condition != null)
+            {
+                _condition.SetBattleScene(scene, role);
+            }
             for (int i = 0; i < _config.actions.Length; i++)
             {
                 _actions[i].Init(scene, role);
@@ -49,12 +52,12 @@ namespace BattleSystem
         }
 
         /// <summary>
-        /// All actions run, in configured order, only when the whole condition chain passes; a true
-        /// result lets the owning group remove this child.
+        /// All actions run, in configured order, only when the whole condition chain passes (an
+        /// empty chain passes); a true result lets the owning group remove this child.
         /// </summary>
         public bool Run()
         {
-            if (_condition.Check())
+            if (_condition == null || _condition.Check())
             {
                 for (int i = 0; i < _actions.Length; i++)
                 {

@@ -17,9 +17,9 @@ namespace BattleSystem
         public Int32 priority;
 
         /// <summary>
-        /// BattleRoleAIConditionConfig ids, all of which must pass.
+        /// BattleRoleAIConditionConfig ids, all of which must pass; an empty cell gives none.
         /// </summary>
-        public String[] conditions;
+        public String[] conditions = new String[0];
 
         /// <summary>
         /// BattleRoleAIActionConfig ids, run in order when the conditions pass.

@@ -86,6 +86,19 @@ namespace BattleSystem.Tests
             Assert.DoesNotContain("2:d0:1", used);
             Assert.Contains("3:d0:1", used);
             Assert.Contains("2:d1:1", used);
+
+            // Two children sharing group 0 (round 2 or later), then a child with no conditions,
+            // which fires at once.
+            BattleScene.InitSystemWeb(new[]
+            {
+                new[] { "BattleRoleChildAIConfig", "id\tqueue\tpriority\tconditions\tactions\n3\t0\t1\t1\t1\n4\t0\t2\t1\t1\n5\t-1\t1\t\t1\n" },
+                new[] { "BattleRoleAIConfig", "id\tchildids\n2\t3,4,5\n" },
+                new[] { "BattleRoleConfig", "id\tdeathTime\thurtTime\thurtPostion1\thurtPostion2\tAIconfigID\n2003\t2\t0.3\t0,1,0.6\t0,0,1.2;0,0,1.6\t2\n" },
+            });
+            scene = TestData.Scene(TestData.Team(Attack, 2), new[] { TestData.Fighter("d0", Defense, 0, sid: "2003"), TestData.Fighter("d1", Defense, 1) }, 5, 3);
+            used = TestData.RecordSkills(scene);
+            TestData.Run(scene);
+            Assert.Equal(new[] { "3:d0:1" }, used.Where(u => u.Contains(":d0:")));
         }
 
         static Condition Bind(string id, BattleScene scene, BattleRole role, string chainedId = null)
