@@ -1032,14 +1032,14 @@ namespace BattleSystem
     	
 		public virtual GhostData GetGhostData(string uid)
 		{
-			for (int i=0; i<_attackGhostDatas.Length; i++)
+			for (int i=0; _attackGhostDatas!=null&&i<_attackGhostDatas.Length; i++)
 			{
 				if (_attackGhostDatas[i]!=null&&_attackGhostDatas[i].Uid==uid)
 				{
 					return _attackGhostDatas[i];
 				}
 			}
-			for (int i=0; i<_defenseGhostDatas.Length; i++)
+			for (int i=0; _defenseGhostDatas!=null&&i<_defenseGhostDatas.Length; i++)
 			{
 				if (_defenseGhostDatas[i]!=null&&_defenseGhostDatas[i].Uid==uid)
 				{

@@ -45,8 +45,7 @@ namespace BattleSystem {
                 } else {
                     hitFrame = _config.hitFrames[_currentHitIndex];
                 }
-                // These checks are exclusive. If an impact frame equals a damage frame, only the
-                // impact fires that frame and the damage frame is then missed.
+                // An impact frame and a damage frame may fall on the same frame; both then fire.
                 if (_currentFrame == bulletHitFrame) {
                     _currentBulletHitIndex++;
                     BattleParams bP = _battleParams;
@@ -54,7 +53,8 @@ namespace BattleSystem {
                     for (int i = 0; i < targets.Length; i++) {
                         targets[i].DispatchEvent(BattleEventDef.ERoleEvent.eRole_BeHit, targets[i], null, this);
                     }
-                } else if (_currentFrame == hitFrame) {
+                }
+                if (_currentFrame == hitFrame) {
                     _currentHitIndex++;
                     BattleParams bP = _battleParams;
                     BattleRole[] targets = bP.Targets;

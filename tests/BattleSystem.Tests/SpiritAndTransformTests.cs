@@ -46,6 +46,18 @@ namespace BattleSystem.Tests
             Assert.Equal(2, spirits.Count);
             Assert.False(scene.AddGhostBattleSkill(Attack, "g1", false));
             Assert.Single(scene.GetGhostSkillCmdList());
+
+            // A side with no spirit array, against a spirit whose impact and damage share a frame.
+            BattleScene.InitSystemWeb(new[]
+            {
+                new[] { "GhostAttackEffectConfig", "id\tspreadId\tchooseTargetId\thurtType\tframe\thitFrames\tbulletHitFrame\tghostValueType\tghostBaseValue\tghostLevelGrowth\tghostExponentRate\n4003\t1\t2\teHurt_Magic\t12\t6\t6\tx\t400\t50\t0,0.1\n" },
+                new[] { "GhostBattleSkillConfig", "id\ttype\teffectIds\tspreadFrame\n702\teAnger\t4003\t10\n" },
+            });
+            GhostData g3 = new GhostData("g3", 702, 3, 1, 0);
+            scene = new BattleScene(TestData.Team(Attack, 2), null, TestData.Team(Defense, 2), new[] { g3 }, BattleDef.EBattleDataType.Mission,
+                BattleDef.EBattleSceneType.None, 1000, 1000, 5, 4, (BattleDef.EFormationType)1, BattleDef.EFormationDirection.left);
+            TestData.Run(scene);
+            Assert.Equal(1100, g3.Skill.AllHurt);
         }
 
         [Fact]
