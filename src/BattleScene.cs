@@ -1533,7 +1533,7 @@ namespace BattleSystem
 		/// <summary>
 		/// Each frame at most one dead attacker and one dead defender are replaced. The substitute
 		/// takes the dead role's slot index, and the dead role is given the bench index so it is
-		/// not picked again.
+		/// not picked again while it still holds the slot during the substitute's entry.
 		/// </summary>
 		protected virtual void UpdateSubsitution()
 		{
@@ -1542,7 +1542,7 @@ namespace BattleSystem
 			BattleRole role=null;
 			for (int i=0; i<_attackers.Length; i++)
 			{
-				if (_attackers[i]!=null&&_attackers[i].IsDead())
+				if (_attackers[i]!=null&&_attackers[i].IsDead()&&_attackers[i].PostionIndex==i)
 				{
 					roleData=GetSubsitution(_attackRoleDatas);
 					if (roleData!=null)
@@ -1564,7 +1564,7 @@ namespace BattleSystem
 			}
 			for (int i=0; i<_defensers.Length; i++)
 			{
-				if (_defensers[i]!=null&&_defensers[i].IsDead())
+				if (_defensers[i]!=null&&_defensers[i].IsDead()&&_defensers[i].PostionIndex==i)
 				{
 					roleData=GetSubsitution(_defenseRoleDatas);
 					if (roleData!=null)

@@ -961,23 +961,23 @@ namespace BattleSystem
 
         #region 替补
         /// <summary>
-        /// Each attack team is handled against the defense team at the same index. At most one
-        /// fallen role per side per team is replaced on each call. The defense side uses
-        /// _defenseRoleDatas, which is the boss data.
+        /// Each attack team is handled in turn against the boss team. At most one fallen role per
+        /// side per team is replaced on each call. The defense side uses _defenseRoleDatas, which
+        /// is the boss data. _attackers is left on this client's team, and _defensers on the boss.
         /// </summary>
         protected override void UpdateSubsitution()
         {
             for (int team = 0; team < _multiAttackers.Count; team++)
             {
                 _attackers = _multiAttackers[team];
-                _defensers = _multiDefenses[team];
+                _defensers = _multiDefenses[BOSS_INDEX];
                 _attackRoleDatas = _multiAttackRoleDatas[team];
                 BattleRoleData data = null;
                 Substitution subsitution = null;
                 BattleRole role = null;
                 for (int i = 0; i < _attackers.Length; i++)
                 {
-                    if (_attackers[i] != null && _attackers[i].IsDead())
+                    if (_attackers[i] != null && _attackers[i].IsDead() && _attackers[i].PostionIndex == i)
                     {
                         data = GetSubsitution(_attackRoleDatas);
                         if (data != null)
@@ -1002,7 +1002,7 @@ namespace BattleSystem
                 }
                 for (int i = 0; i < _defensers.Length; i++)
                 {
-                    if (_defensers[i] != null && _defensers[i].IsDead())
+                    if (_defensers[i] != null && _defensers[i].IsDead() && _defensers[i].PostionIndex == i)
                     {
                         data = GetSubsitution(_defenseRoleDatas);
                         if (data != null)
@@ -1089,6 +1089,7 @@ namespace BattleSystem
                     }
                 }
             }
+            _attackers = _multiAttackers[_mineIndex];
         }
         #endregion 
 

@@ -91,6 +91,22 @@ namespace BattleSystem.Tests
             Assert.Contains("10", rage);
             Assert.DoesNotContain("20", rage);
             Assert.NotNull(data.GetAllAttackerContainerData()[0].GhostDatas[0].Skill);
+
+            // With two attack teams, each bench boss role in turn takes the fallen boss role's slot in the boss team.
+            BattleRoleData[] boss = { TestData.Fighter("900", BattleDef.ECampType.eCampType_Defense, 0, 200, sid: "2001"), TestData.Fighter("901", BattleDef.ECampType.eCampType_Defense, 1, 1000, sid: "2001"),
+                TestData.Fighter("906", BattleDef.ECampType.eCampType_Defense, 6, 1000, sid: "2001"), TestData.Fighter("907", BattleDef.ECampType.eCampType_Defense, 6, 1000, sid: "2001") };
+            MultiBattleScene scene = new MultiBattleScene();
+            scene.InitMultiBattle(new List<BattleRoleData[]> { new[] { TestData.Fighter("10", BattleDef.ECampType.eCampType_Attack, 0, 20000) }, null, new[] { TestData.Fighter("30", BattleDef.ECampType.eCampType_Attack, 0, 20000) } },
+                new List<GhostData[]> { null, null, null }, new List<BattleRoleData[]> { null, boss, null }, new List<GhostData[]> { null, null, null },
+                BattleDef.EBattleDataType.MultiPVEMulti, BattleDef.EBattleSceneType.Boss, 0, 0, 3, 10, (BattleDef.EFormationType)1, BattleDef.EFormationDirection.left, false, 0);
+            scene.AddAction(new SynchroData(100000));
+            scene.Start();
+            BattleRole[] bossTeam = scene.GetEnemyRoleDatas(scene.GetBattleRole("10"));
+            TestData.Run(scene);
+            Assert.Equal(BattleDef.ECampType.eCampType_Attack, scene.Result);
+            Assert.Equal("907", bossTeam[0].Uid);
+            Assert.Same(bossTeam, scene.GetBattleRoles(BattleDef.ECampType.eCampType_Defense));
+            Assert.Same(scene.MultiAttackers[0], scene.GetBattleRoles(BattleDef.ECampType.eCampType_Attack));
         }
 
         [Fact]

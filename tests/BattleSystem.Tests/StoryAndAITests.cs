@@ -18,7 +18,7 @@ namespace BattleSystem.Tests
         [Fact]
         public void BenchRoleTakesTheDeadFightersSlotAndTurn()
         {
-            BattleRoleData[] attackers = { TestData.Fighter("a0", Attack, 0, 300), TestData.Fighter("a1", Attack, 1, 20000), TestData.Fighter("b6", Attack, 6, 20000) };
+            BattleRoleData[] attackers = { TestData.Fighter("a0", Attack, 0, 300), TestData.Fighter("a1", Attack, 1, 20000), TestData.Fighter("b6", Attack, 6, 20000), TestData.Fighter("b7", Attack, 6, 20000) };
             BattleScene scene = TestData.Scene(attackers, TestData.Team(Defense, 2), 5, 3);
             List<string> used = TestData.RecordSkills(scene);
             List<int> entries = new List<int>();
@@ -35,6 +35,8 @@ namespace BattleSystem.Tests
             Assert.Contains("2:b6:1", used);
             // The bench role acts first among the attackers, in a0's place.
             Assert.True(used.IndexOf("2:b6:1") < used.IndexOf("2:a1:1"));
+            // a0's slot is filled once, though it stays in the slot during b6's entry.
+            Assert.Null(scene.GetBattleRole("b7"));
         }
 
         [Fact]
