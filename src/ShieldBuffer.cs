@@ -46,12 +46,17 @@ namespace BattleSystem
             if (config.absorbHurtType == BattleDef.EHurtType.None || config.absorbHurtType == hurtType)
             {
                 // Rate mode absorbs hurt times absorbValue, so hurt 200 at 0.3 absorbs 60.
-                // Absolute mode absorbs absorbValue flat. Both are capped by the remaining shield.
+                // Absolute mode absorbs absorbValue flat. Both are capped by the hurt and by the
+                // remaining shield.
                 float absorbValue = hurt * config.absorbValue;
                 absorbValue = System.Math.Abs(absorbValue);
                 if (config.absorbValueType == BattleDef.EBufferValueType.Absolute)
                 {
                     absorbValue = (float)config.absorbValue;
+                }
+                if (absorbValue > hurt)
+                {
+                    absorbValue = hurt;
                 }
 
                 if (absorbValue > shieldValue)

@@ -103,6 +103,18 @@ namespace BattleSystem.Tests
             // Turn control: d0, who hit a0, is stunned for its next turn.
             Assert.Contains("1:d0:1", used);
             Assert.DoesNotContain("2:d0:1", used);
+
+            // A flat shield larger than the hit absorbs the hit and no more.
+            BattleScene.InitSystemWeb(new[] { new[] { "ShieldBufferConfig", "id\tbufferType\tround\troundTimeType\tvalueType\tvalues\tabsorbValueType\tabsorbValue\n1302\tShield\t3\tActionAfter\tAbsolute\t2000\tAbsolute\t500\n" } });
+            TestData.AddBufferSkill("99", "4", "1302");
+            scene = TestData.Scene(new[] { TestData.Fighter("a0", Attack, 0, anger: 100, angerSkill: 99) }, new[] { TestData.Fighter("d0", Defense, 0) }, 5, 2);
+            scene.Start();
+            Assert.True(scene.AddAngerSkill(scene.Attackers[0], false));
+            taken.Clear();
+            scene.Attackers[0].AddEventListener(BattleEventDef.ERoleEvent.eRole_DecrHP, args => taken.Add((int)args[1]));
+            TestData.Run(scene);
+            Assert.Equal(new[] { 0, 0 }, taken);
+            Assert.Equal(5000, scene.Attackers[0].HP);
         }
 
         [Fact]
