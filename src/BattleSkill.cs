@@ -256,14 +256,14 @@ namespace BattleSystem
 
 
             // With an empty effect list this is true on the first frame, so the skill ends
-            // immediately.
+            // immediately. The timer stays at 0 after Clear, so a later use starts on frame 0.
             if (isAllUsed)
             {
      
                 //已经攻击
                 Clear();
                 self.RoundState = BattleDef.ERoleRoundState.eRound_Actioned;
-                
+                return;
             }
 
 
