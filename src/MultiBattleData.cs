@@ -211,9 +211,9 @@ namespace BattleSystem
                     }
                 }
             }
-            // maxTime already holds frames, so it is scaled by 5 again and 100 added; a largest
-            // frame of 60 gives 400.
-            _serverSynchroData[_serverSynchroData.Length - 1] = new SynchroData(5 * maxTime + 100);
+            // maxTime already holds frames, so the closing entry comes 100 frames after the last
+            // one; a largest frame of 60 gives 160.
+            _serverSynchroData[_serverSynchroData.Length - 1] = new SynchroData(maxTime + 100);
         }
 
         /// <summary>
