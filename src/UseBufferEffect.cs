@@ -104,9 +104,9 @@ namespace BattleSystem
                                 if (targets[j] != null && !targets[j].IsDead())
                                 {
                                     buffer = bufferConfig.NewBuffer(skill);
-                                    buffer.Level = Level;
                                     if (buffer != null)
                                     {
+                                        buffer.Level = Level;
                                         if (!targets[j].CheckImmune(buffer))
                                         {
                                             // A buffer that fails the stacking check is dropped
