@@ -352,8 +352,7 @@ namespace BattleSystem
             }
             else
             {
-                // Defense damage counts the boss team, plus any ghost skill damage from that team;
-                // _defensers can't be read for it, since UpdateSubsitution moves it every frame.
+                // Defense damage counts the boss team, plus any ghost skill damage from that team.
                 BattleRole[] roles = _multiDefenses[BOSS_INDEX];
                 GhostData[] datas = _multiDefenseGhostDatas[BOSS_INDEX];
                 if (roles != null)
