@@ -273,7 +273,7 @@ namespace BattleSystem {
         {
             bool usedSkill = false;
             if (_roleAI != null)
-                usedSkill = _roleAI.ChcekAI();
+                usedSkill = _roleAI.CheckAI();
             return usedSkill;
         }
         public void UpdatePerpetualBuffer() {

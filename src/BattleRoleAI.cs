@@ -61,7 +61,7 @@ namespace BattleSystem
         /// At most one child fires per group per call, and a group that fires is removed for good.
         /// Returns true if any group fired.
         /// </summary>
-        public bool ChcekAI()
+        public bool CheckAI()
         {
             bool ret = false;
 

@@ -69,7 +69,7 @@ namespace BattleSystem
             _ghostDatas = ghostDatas;
         }
 
-        protected void InitGost(ErlArray array)
+        protected void InitGhost(ErlArray array)
         {
             ErlArray temp = null;
             // Keeps one slot per server entry; entries that are not arrays stay null.

@@ -141,10 +141,10 @@ namespace BattleSystem
                 {
                     roles = enemyRoles;
                 }
-                // The column is anchored on the nearest living front target. ChooseTargetColume
+                // The column is anchored on the nearest living front target. ChooseTargetColumn
                 // then adds that target's partner in the other row.
                 BattleRole target = ChooseSingleFront(self, roles);
-                return ChooseTargetColume(target, roles);
+                return ChooseTargetColumn(target, roles);
             }
             else if (ChooseType == BattleDef.EChooseType.eChoose_Target_Row)
             {
@@ -544,7 +544,7 @@ namespace BattleSystem
         /// <param name="target"></param>
         /// <param name="targetRoles"></param>
         /// <returns></returns>
-        private BattleRole[] ChooseTargetColume(BattleRole target, BattleRole[] targetRoles)
+        private BattleRole[] ChooseTargetColumn(BattleRole target, BattleRole[] targetRoles)
         {
             if (target == null)
             {
@@ -553,10 +553,10 @@ namespace BattleSystem
             int targetIndex = target.Index;
             // For example, slot 1 pairs with slot 4, and slot 5 pairs with slot 2.
             targetIndex = targetIndex < MIDLLE_INDEX ? (targetIndex + MIDLLE_INDEX) : (targetIndex - MIDLLE_INDEX);
-            BattleRole colume = targetRoles[targetIndex];
-            if (colume != null && !colume.IsDead())
+            BattleRole partner = targetRoles[targetIndex];
+            if (partner != null && !partner.IsDead())
             {
-                return new BattleRole[] { target, colume };
+                return new BattleRole[] { target, partner };
             }
             return new BattleRole[] { target };
         }
@@ -594,7 +594,7 @@ namespace BattleSystem
         /// <returns></returns>
         private BattleRole[] ChooseCross(BattleRole target, BattleRole[] targetRoles)
         {
-            BattleRole[] columns = ChooseTargetColume(target, targetRoles);
+            BattleRole[] columns = ChooseTargetColumn(target, targetRoles);
             BattleRole[] closeRows = ChooseTargetCloseRow(target, targetRoles);
 
             if (columns != null)
@@ -697,8 +697,8 @@ namespace BattleSystem
         {
             List<BattleRole> list = new List<BattleRole>();
             list.Add(target);
-            BattleRole[] colume = ChooseTargetColume(target, targetRoles);
-            List<BattleRole> selectTargetList = new List<BattleRole>(colume);
+            BattleRole[] columns = ChooseTargetColumn(target, targetRoles);
+            List<BattleRole> selectTargetList = new List<BattleRole>(columns);
             // The anchor appears in both the column list and the close-row list. It is removed
             // after each merge so it cannot be drawn again.
             selectTargetList.Remove(target);

@@ -27,7 +27,7 @@ namespace BattleSystem
             base.Init(array, ref index);
 
 
-            InitGost(array.Value[index++] as ErlArray);
+            InitGhost(array.Value[index++] as ErlArray);
         }
     }
 
@@ -48,7 +48,7 @@ namespace BattleSystem
         public override void Init(ErlArray array, ref int index)
         {
             base.Init(array, ref index);
-            InitGost(array.Value[index++] as ErlArray);
+            InitGhost(array.Value[index++] as ErlArray);
         }
     }
 
@@ -73,7 +73,7 @@ namespace BattleSystem
             base.Init(array, ref index);
 
 
-            InitGost(array.Value[index++] as ErlArray);
+            InitGhost(array.Value[index++] as ErlArray);
         }
     }
     /// <summary>
@@ -104,7 +104,7 @@ namespace BattleSystem
             this._index = (array.Value[index++] as ErlInt).Value - 1;
             this._teamID = array.Value[index++].getValueString();
             base.Init(array, ref index);
-            InitGost(array.Value[index++] as ErlArray);
+            InitGhost(array.Value[index++] as ErlArray);
         }
     }
 
@@ -130,7 +130,7 @@ namespace BattleSystem
         {
             _teamName = array.Value[index++].getValueString();
             base.Init(array, ref index);
-            InitGost(array.Value[index++] as ErlArray);
+            InitGhost(array.Value[index++] as ErlArray);
 
         }
     }
@@ -158,7 +158,7 @@ namespace BattleSystem
         {
             _teamName = array.Value[index++].getValueString();
             base.Init(array, ref index);
-            InitGost(array.Value[index++] as ErlArray);
+            InitGhost(array.Value[index++] as ErlArray);
 
         }
     }
@@ -181,7 +181,7 @@ namespace BattleSystem
         {
             _teamName = array.Value[index++].getValueString();
             base.Init(array, ref index);
-            InitGost(array.Value[index++] as ErlArray);
+            InitGhost(array.Value[index++] as ErlArray);
 
         }
     }
@@ -204,7 +204,7 @@ namespace BattleSystem
         {
             _teamName = array.Value[index++].getValueString();
             base.Init(array, ref index);
-            InitGost(array.Value[index++] as ErlArray);
+            InitGhost(array.Value[index++] as ErlArray);
 
         }
     }

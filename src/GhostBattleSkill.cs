@@ -100,7 +100,7 @@ namespace BattleSystem
 
         public bool Update(BattleScene battleScene)
         {
-            IGhostEffect iGhosiEffect = null;
+            IGhostEffect ghostEffect = null;
             NormalEffect effect = null;
              
             bool isAllUsed = false;
@@ -128,7 +128,7 @@ namespace BattleSystem
                     if (_effects[i] is IGhostEffect)
                     {
                         effect = _effects[i];
-                        iGhosiEffect = effect as IGhostEffect;
+                        ghostEffect = effect as IGhostEffect;
                         
                         if (effect.StateType == BattleDef.EEffectStateType.eState_None
                             && _runFrame == GetDelayFrame(i))
@@ -138,10 +138,10 @@ namespace BattleSystem
                             _effectIndex++;
                             _paramsList.Add(effect.CreateBattleParams());
 
-                            iGhosiEffect.Use(battleScene,this,_selfRoles,_enemyRoles);
+                            ghostEffect.Use(battleScene,this,_selfRoles,_enemyRoles);
                         }
                         
-                        iGhosiEffect.Update(battleScene, this);
+                        ghostEffect.Update(battleScene, this);
                         
                   
                         if (effect.StateType != BattleDef.EEffectStateType.eState_Attacked)

@@ -149,14 +149,14 @@ namespace BattleSystem
 
             // Must run after the ghost data lists are assigned, because it sizes the per-team
             // cooldown lists from their counts.
-            InitGhoseRound();
+            InitGhostRound();
         }
 
         /// <summary>
         /// Makes one last-used round per ghost team, set to the current round, so no ghost skill
         /// passes the round &lt; _currentRound test before the next round begins.
         /// </summary>
-        protected void InitGhoseRound()
+        protected void InitGhostRound()
         {
             _lastAttackGhostRounds = new List<int>();
             _lastDefenseGhostRounds = new List<int>();

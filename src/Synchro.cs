@@ -113,14 +113,14 @@ namespace BattleSystem
         /// </summary>
         public void SynchroAction(SynchroData _data)
         {
-            SynchroPlayerData temPlayerData = null;
+            SynchroPlayerData playerData = null;
             for (int i = 0; i < _data.PlayerDatas.Count; i++)
             {
-                temPlayerData = _data.PlayerDatas[i];
-                if (temPlayerData != null)
+                playerData = _data.PlayerDatas[i];
+                if (playerData != null)
                 {
                     //是否使用怒气技能
-                    switch (temPlayerData.Deposit)
+                    switch (playerData.Deposit)
                     {
                         case SynchroPlayerData.eDeposit.None:
                             {
@@ -141,35 +141,35 @@ namespace BattleSystem
                     }
 
                     //是否使用武魂
-                    if (string.IsNullOrEmpty(temPlayerData.UseGhostUid) == false)
+                    if (string.IsNullOrEmpty(playerData.UseGhostUid) == false)
                     {
-                        AddGhostBattleSkill(temPlayerData.UseGhostUid);
+                        AddGhostBattleSkill(playerData.UseGhostUid);
                     }
 
                     //是否不同角色触发怒气技能和改变形态技能
-                    if (temPlayerData.RoleDatas != null)
+                    if (playerData.RoleDatas != null)
                     {
                         // Role entries with All trigger the anger skill before the shape change
                         // skill.
-                        for (int j = 0; j < temPlayerData.RoleDatas.Count; j++)
+                        for (int j = 0; j < playerData.RoleDatas.Count; j++)
                         {
                             //使用怒气技能/形态技能
-                            switch (temPlayerData.RoleDatas[j].SkillType)
+                            switch (playerData.RoleDatas[j].SkillType)
                             {
                                 case SynchroRoleData.eSkillType.AngerSkill:
                                     {
-                                        AddAngerSkill(temPlayerData.RoleDatas[j].Uid);
+                                        AddAngerSkill(playerData.RoleDatas[j].Uid);
                                         break;
                                     }
                                 case SynchroRoleData.eSkillType.ChangeShapeSkill:
                                     {
-                                        AddShapeChangeSkill(temPlayerData.RoleDatas[j].Uid);
+                                        AddShapeChangeSkill(playerData.RoleDatas[j].Uid);
                                         break;
                                     }
                                 case SynchroRoleData.eSkillType.All:
                                     {
-                                        AddAngerSkill(temPlayerData.RoleDatas[j].Uid);
-                                        AddShapeChangeSkill(temPlayerData.RoleDatas[j].Uid);
+                                        AddAngerSkill(playerData.RoleDatas[j].Uid);
+                                        AddShapeChangeSkill(playerData.RoleDatas[j].Uid);
                                         break;
                                     }
                             }
