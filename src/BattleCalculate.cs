@@ -129,19 +129,18 @@ namespace BattleSystem
         /// <param name="addAttackSkillRate"></param>
         /// <param name="addAttackValue"></param>
         /// <param name="defense"></param>
-        /// <param name="defenserAttackRate"></param>
+        /// <param name="defenserDefenseRate"></param>
         /// <param name="attackerAttackRate"></param>
         /// <param name="angerRate"></param>
         /// <param name="addHurtValue"></param>
         /// <param name="addHurtRate"></param>
         /// <returns></returns>
-        public static int GetHurt(int attack, float addAttackSkillRate, int addAttackValue, int defense, float defenserAttackRate, float attackerAttackRate, float angerRate, int addHurtValue, float addHurtRate)
+        public static int GetHurt(int attack, float addAttackSkillRate, int addAttackValue, int defense, float defenserDefenseRate, float attackerAttackRate, float angerRate, int addHurtValue, float addHurtRate)
         {
             // The damage formula is (attack × (1 + skill rate) + flat attack − defense) × (1 −
             // defense rate + attack rate) × (1 + anger) × (1 + hurt rate) + flat hurt, truncated
-            // toward zero. For example, (1000 × 1.2 + 0 − 400) × 1 × 1.25 × 1 + 0 = 1000. The
-            // parameter named defenserAttackRate receives the defender's DefenseRate.
-            return (int)((attack * (1 + addAttackSkillRate) + addAttackValue - defense) * (1 - defenserAttackRate + attackerAttackRate) * (1 + angerRate) * (1 + addHurtRate) + addHurtValue);
+            // toward zero. For example, (1000 × 1.2 + 0 − 400) × 1 × 1.25 × 1 + 0 = 1000.
+            return (int)((attack * (1 + addAttackSkillRate) + addAttackValue - defense) * (1 - defenserDefenseRate + attackerAttackRate) * (1 + angerRate) * (1 + addHurtRate) + addHurtValue);
         }
         /// <summary>
         /// 获得鬼兽属性值

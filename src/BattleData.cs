@@ -138,19 +138,19 @@ namespace BattleSystem
         public BattleRoleData[] GetAllRoleDatas()
         {
             BattleRoleData[] ret = null;
-            BattleRoleData[] roleDatas = null;
-            BattleRoleData[] allRoleDatas = new BattleRoleData[0];
+            BattleRoleData[] allRoleDatas = null;
+            BattleRoleData[] sceneRoleDatas = new BattleRoleData[0];
             if (_battleDatas != null)
                 foreach (BattleSceneData battleData in _battleDatas)
                 {
-                    allRoleDatas = battleData.RoleContainerData.RoleDatas;
-                    ret = new BattleRoleData[roleDatas == null ? allRoleDatas.Length : allRoleDatas.Length + roleDatas.Length];
-                    if (roleDatas != null)
-                        Array.Copy(roleDatas, ret, roleDatas.Length);
-                    Array.Copy(allRoleDatas, 0, ret, roleDatas == null ? 0 : roleDatas.Length, allRoleDatas.Length);
-                    roleDatas = ret;
+                    sceneRoleDatas = battleData.RoleContainerData.RoleDatas;
+                    ret = new BattleRoleData[allRoleDatas == null ? sceneRoleDatas.Length : sceneRoleDatas.Length + allRoleDatas.Length];
+                    if (allRoleDatas != null)
+                        Array.Copy(allRoleDatas, ret, allRoleDatas.Length);
+                    Array.Copy(sceneRoleDatas, 0, ret, allRoleDatas == null ? 0 : allRoleDatas.Length, sceneRoleDatas.Length);
+                    allRoleDatas = ret;
                 }
-            return roleDatas;
+            return allRoleDatas;
         }
 
         /// <summary>
@@ -160,22 +160,22 @@ namespace BattleSystem
         public GhostData[] GetAllGhostDatas()
         {
             GhostData[] ret = null;
-            GhostData[] roleDatas = null;
-            GhostData[] allRoleDatas = new GhostData[0];
+            GhostData[] allGhostDatas = null;
+            GhostData[] sceneGhostDatas = new GhostData[0];
             if (_battleDatas != null)
                 foreach (BattleSceneData battleData in _battleDatas)
                 {
-                    allRoleDatas = battleData.RoleContainerData.GhostDatas;
-                    if (allRoleDatas != null)
+                    sceneGhostDatas = battleData.RoleContainerData.GhostDatas;
+                    if (sceneGhostDatas != null)
                     {
-                        ret = new GhostData[roleDatas == null ? allRoleDatas.Length : allRoleDatas.Length + roleDatas.Length];
-                        if (roleDatas != null)
-                            Array.Copy(roleDatas, ret, roleDatas.Length);
-                        Array.Copy(allRoleDatas, 0, ret, roleDatas == null ? 0 : roleDatas.Length, allRoleDatas.Length);
-                        roleDatas = ret;
+                        ret = new GhostData[allGhostDatas == null ? sceneGhostDatas.Length : sceneGhostDatas.Length + allGhostDatas.Length];
+                        if (allGhostDatas != null)
+                            Array.Copy(allGhostDatas, ret, allGhostDatas.Length);
+                        Array.Copy(sceneGhostDatas, 0, ret, allGhostDatas == null ? 0 : allGhostDatas.Length, sceneGhostDatas.Length);
+                        allGhostDatas = ret;
                     }
                 }
-            return roleDatas;
+            return allGhostDatas;
         }
 
         public BattleRoleData[] GetRoleDatas(int index)
@@ -478,20 +478,20 @@ namespace BattleSystem
         protected void StarCondition()
         {
             List<int> failList = new List<int>();
-            int num = 0;
+            int resultNum = 0;
             for (int i = 0; i < _starConditionList.Count; i++)
             {
-                num = _starConditionList[i].resultNum;
+                resultNum = _starConditionList[i].resultNum;
                 // Once a level has failed, its other conditions are no longer checked.
-                if (!failList.Contains(num) && !_starConditionList[i].Check(this))
+                if (!failList.Contains(resultNum) && !_starConditionList[i].Check(this))
                 {
-                    failList.Add(num);
+                    failList.Add(resultNum);
                 }
-                if (i == _starConditionList.Count - 1 || num != _starConditionList[i + 1].resultNum)
+                if (i == _starConditionList.Count - 1 || resultNum != _starConditionList[i + 1].resultNum)
                 {
-                    if (!failList.Contains(num))
+                    if (!failList.Contains(resultNum))
                     {
-                        _starNum = num;
+                        _starNum = resultNum;
                         break;
                     }
                 }

@@ -421,33 +421,33 @@ namespace BattleSystem
 			// Reading starts at element 1, so element 0 of the message is never read here. Every
 			// later field is read in a fixed order, so inserting or reordering a read shifts all
 			// the fields after it.
-			int num = 1;
-			this._sid = (array.Value[num++] as ErlInt).Value.ToString();
-			this._uid = (array.Value[num++] as ErlLong).Value.ToString();
-			this._name = array.Value[num++].getValueString();
-			this._campType = (BattleDef.ECampType)Enum.ToObject(typeof(BattleDef.ECampType), (array.Value[num++] as ErlInt).Value);
+			int index = 1;
+			this._sid = (array.Value[index++] as ErlInt).Value.ToString();
+			this._uid = (array.Value[index++] as ErlLong).Value.ToString();
+			this._name = array.Value[index++].getValueString();
+			this._campType = (BattleDef.ECampType)Enum.ToObject(typeof(BattleDef.ECampType), (array.Value[index++] as ErlInt).Value);
 			// The server sends positions counting from 1 and they are stored counting from 0, so a
 			// wire value of 1 becomes index 0.
-			this._postionIndex = (array.Value[num++] as ErlInt).Value - 1;
+			this._postionIndex = (array.Value[index++] as ErlInt).Value - 1;
 			// Counts from 1 on the wire like the current position, so it is shifted down by one as
 			// well.
-			this._initPostionIndex = (array.Value[num++] as ErlInt).Value - 1;
-			this._maxHP = (array.Value[num++] as ErlInt).Value;
-			this._hp = (array.Value[num++] as ErlInt).Value;
-			this._physicalAttack = (array.Value[num++] as ErlInt).Value;
-			this._magicAttack = (array.Value[num++] as ErlInt).Value;
-			this._physicalDefense = (array.Value[num++] as ErlInt).Value;
-			this._magicDefense = (array.Value[num++] as ErlInt).Value;
-			this._hitRate = (array.Value[num++] as ErlInt).Value;
-			this._dodgeRate = (array.Value[num++] as ErlInt).Value;
-			this._criticalRate = (array.Value[num++] as ErlInt).Value;
-			this._resilienceRate = (array.Value[num++] as ErlInt).Value;
-			this._anger = (array.Value[num++] as ErlInt).Value;
-			this._maxAnger = (array.Value[num++] as ErlInt).Value;
-			this._maxStoreAnger = (array.Value[num++] as ErlInt).Value;
-			this.InitPerpetualBuffer(array.Value[num++] as ErlArray);
-			this.InitExtendProperties(array.Value[num++] as ErlArray);
-			this.InitSkill(array.Value[num++] as ErlArray);
+			this._initPostionIndex = (array.Value[index++] as ErlInt).Value - 1;
+			this._maxHP = (array.Value[index++] as ErlInt).Value;
+			this._hp = (array.Value[index++] as ErlInt).Value;
+			this._physicalAttack = (array.Value[index++] as ErlInt).Value;
+			this._magicAttack = (array.Value[index++] as ErlInt).Value;
+			this._physicalDefense = (array.Value[index++] as ErlInt).Value;
+			this._magicDefense = (array.Value[index++] as ErlInt).Value;
+			this._hitRate = (array.Value[index++] as ErlInt).Value;
+			this._dodgeRate = (array.Value[index++] as ErlInt).Value;
+			this._criticalRate = (array.Value[index++] as ErlInt).Value;
+			this._resilienceRate = (array.Value[index++] as ErlInt).Value;
+			this._anger = (array.Value[index++] as ErlInt).Value;
+			this._maxAnger = (array.Value[index++] as ErlInt).Value;
+			this._maxStoreAnger = (array.Value[index++] as ErlInt).Value;
+			this.InitPerpetualBuffer(array.Value[index++] as ErlArray);
+			this.InitExtendProperties(array.Value[index++] as ErlArray);
+			this.InitSkill(array.Value[index++] as ErlArray);
 		}
 
 		private void InitPerpetualBuffer(ErlArray array)

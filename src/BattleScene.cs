@@ -77,14 +77,14 @@ namespace BattleSystem
 		
 	    protected static T GetEnum<T>(int value)
 		{
-			Array temps = Enum.GetValues(typeof(T));
-			int[] intValues=new int[temps.Length];
+			Array values = Enum.GetValues(typeof(T));
+			int[] intValues=new int[values.Length];
 			for (int i=0; i<intValues.Length; i++)
 			{
-				intValues[i]=(int)temps.GetValue(i);
+				intValues[i]=(int)values.GetValue(i);
 			}
 			int index=Array.IndexOf(intValues, value);
-			return (T)temps.GetValue(index);
+			return (T)values.GetValue(index);
 		}
 		
 		public static void InitSystem(string[][] _data)
@@ -1620,16 +1620,16 @@ namespace BattleSystem
 						}
 						else
 						{
-							BattleRole fr=_actionList.Find((BattleRole a)=>{ return a!=null&&a.CampType==role.CampType; });
-							if (fr!=null)
+							BattleRole firstOfCamp=_actionList.Find((BattleRole a)=>{ return a!=null&&a.CampType==role.CampType; });
+							if (firstOfCamp!=null)
 							{
-								int index_in_action=_actionList.IndexOf(fr);
+								int indexInAction=_actionList.IndexOf(firstOfCamp);
 								int insertIndex=-1;
-								for (; index_in_action<_actionList.Count; index_in_action++)
+								for (; indexInAction<_actionList.Count; indexInAction++)
 								{
-									if (_actionList[index_in_action]!=null&&_actionList[index_in_action].CampType!=role.CampType)
+									if (_actionList[indexInAction]!=null&&_actionList[indexInAction].CampType!=role.CampType)
 									{
-										insertIndex=index_in_action;
+										insertIndex=indexInAction;
 										break;
 									}
 								}

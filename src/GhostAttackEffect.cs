@@ -63,17 +63,17 @@ namespace BattleSystem {
                     // before shields and the HP cap.
                     attackHurt = attackHurt / _config.hitFrames.Length;
                     for (int i = 0; i < targets.Length; i++) {
-                        float t_attackHurt = attackHurt;
+                        float targetHurt = attackHurt;
                         if (targets[i].CheckControl(BattleDef.EControlType.AbsoluteDefense)) {
-                            t_attackHurt = 0;
+                            targetHurt = 0;
                         }
-                        targets[i].ReduceHurt(HurtType, ref t_attackHurt);
+                        targets[i].ReduceHurt(HurtType, ref targetHurt);
                         targets[i].RemoveTimeOutShield();
-                        if (t_attackHurt > targets[i].HP) {
-                            t_attackHurt = targets[i].HP;
+                        if (targetHurt > targets[i].HP) {
+                            targetHurt = targets[i].HP;
                         }
-                        skill.AllHurt += (int)t_attackHurt;
-                        targets[i].DecrHP((int)t_attackHurt, false);
+                        skill.AllHurt += (int)targetHurt;
+                        targets[i].DecrHP((int)targetHurt, false);
                         targets[i].RemoveLethargyControl();
                         targets[i].UseBuffer(battleScene, BattleDef.EBufferUseTimeType.BeHit, null, null);
                     }

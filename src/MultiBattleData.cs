@@ -32,15 +32,15 @@ namespace BattleSystem
             // Three slots, indexed by each container's Index rather than by arrival order, so any
             // slot may stay null.
             _multiAttackerContainerDatas = new BattleRoleContainerData[3];
-            ErlArray crossContainerarray = array.Value[0] as ErlArray;
+            ErlArray crossContainerArray = array.Value[0] as ErlArray;
             // Loops over what the server sent, not over the three slots, so more than three
             // entries, or an Index outside 0 to 2, throws.
-            for (int i = 0; i < crossContainerarray.Value.Length; i++)
+            for (int i = 0; i < crossContainerArray.Value.Length; i++)
             {
                 // Each container entry is its own array, so reading restarts at position zero.
                 index = 0;
                 MultiSelfContainerData battleData = new MultiSelfContainerData();
-                battleData.Init(crossContainerarray.Value[i] as ErlArray, ref index);
+                battleData.Init(crossContainerArray.Value[i] as ErlArray, ref index);
                 _multiAttackerContainerDatas[battleData.Index] = battleData;
             }
             InitBattleData(array.Value[1] as ErlArray);            
@@ -52,28 +52,28 @@ namespace BattleSystem
             int index = 0;
 
             _multiAttackerContainerDatas = new BattleRoleContainerData[3];
-            ErlArray crossContainerarray = array.Value[0] as ErlArray;
+            ErlArray crossContainerArray = array.Value[0] as ErlArray;
             // Unlike Init, this walks all three slots and skips any entry that is not an array,
             // which leaves empty team slots null.
             for (int i = 0; i < _multiAttackerContainerDatas.Length; i++)
             {
                 index = 0;
-                if (crossContainerarray.Value[i] is ErlArray)
+                if (crossContainerArray.Value[i] is ErlArray)
                 {
                     MultiSelfContainerData battleData = new MultiSelfContainerData();
-                    battleData.Init(crossContainerarray.Value[i] as ErlArray, ref index);
+                    battleData.Init(crossContainerArray.Value[i] as ErlArray, ref index);
                     _multiAttackerContainerDatas[battleData.Index] = battleData;
                 }
             }
             // Only the first scene of the first battle is read, and it becomes the fight to replay
             // directly.
-            ErlArray erlArray6 = (((array.Value[1] as ErlArray).Value[0] as ErlArray).Value[0] as ErlArray);
+            ErlArray sceneArray = (((array.Value[1] as ErlArray).Value[0] as ErlArray).Value[0] as ErlArray);
 
-            MissionBattleSceneData MissionBattleSceneData = new MissionBattleSceneData();
-            MissionBattleSceneData.Init(erlArray6);
+            MissionBattleSceneData missionSceneData = new MissionBattleSceneData();
+            missionSceneData.Init(sceneArray);
 
             _fightData = new MultiBattleSceneData();
-            _fightData.Update(MissionBattleSceneData);
+            _fightData.Update(missionSceneData);
 
         }
 
@@ -105,10 +105,10 @@ namespace BattleSystem
             battleData.Init(array.Value[0] as ErlArray, ref index);
             _attackerContainerData.UpdateRoleData(battleData);
 
-            MissionBattleSceneData MissionBattleSceneData = new MissionBattleSceneData();
+            MissionBattleSceneData missionSceneData = new MissionBattleSceneData();
             // The scene array sits right after the fields the self container consumed, so index
             // must come from the Init call above.
-            MissionBattleSceneData.Init((((array.Value[0] as ErlArray).Value[index] as ErlArray).Value[0] as ErlArray));
+            missionSceneData.Init((((array.Value[0] as ErlArray).Value[index] as ErlArray).Value[0] as ErlArray));
             BattleRoleContainerData container = null;
 
             for (int i = 0; i < _battleDatas.Length; i++)
@@ -117,11 +117,11 @@ namespace BattleSystem
                 {
                     // A scene counts as the same battle when the role at any one position has the
                     // same Uid, so the first positional match wins and the method returns.
-                    if (MissionBattleSceneData.RoleContainerData.RoleDatas[j] != null && _battleDatas[i].RoleContainerData.RoleDatas[j] != null && _battleDatas[i].RoleContainerData.RoleDatas[j].Uid == MissionBattleSceneData.RoleContainerData.RoleDatas[j].Uid)
+                    if (missionSceneData.RoleContainerData.RoleDatas[j] != null && _battleDatas[i].RoleContainerData.RoleDatas[j] != null && _battleDatas[i].RoleContainerData.RoleDatas[j].Uid == missionSceneData.RoleContainerData.RoleDatas[j].Uid)
                     {
                         container = _battleDatas[i].RoleContainerData;
-                        container.UpdateRoleData(MissionBattleSceneData.RoleContainerData);
-                        (_battleDatas[i] as MultiBattleSceneData).Update(MissionBattleSceneData);
+                        container.UpdateRoleData(missionSceneData.RoleContainerData);
+                        (_battleDatas[i] as MultiBattleSceneData).Update(missionSceneData);
                         _fightData = _battleDatas[i] as MultiBattleSceneData;
                         return;
                     }
@@ -134,34 +134,34 @@ namespace BattleSystem
 
             int index = 0;
 
-            ErlArray crossContainerarray = array.Value[0] as ErlArray;
+            ErlArray crossContainerArray = array.Value[0] as ErlArray;
             for (int i = 0; i < _multiAttackerContainerDatas.Length; i++)
             {
                 index = 0;
-                if (crossContainerarray.Value[i] is ErlArray)
+                if (crossContainerArray.Value[i] is ErlArray)
                 {
                     MultiSelfContainerData battleData = new MultiSelfContainerData();
-                    battleData.Init(crossContainerarray.Value[i] as ErlArray, ref index);
+                    battleData.Init(crossContainerArray.Value[i] as ErlArray, ref index);
                     // Assumes the slot was filled by an earlier init with the same Index; an empty
                     // slot throws here.
                     _multiAttackerContainerDatas[battleData.Index].UpdateRoleData(battleData);
                 }
             }
 
-            ErlArray erlArray6 = (((array.Value[1] as ErlArray).Value[0] as ErlArray).Value[0] as ErlArray);
-            MissionBattleSceneData MissionBattleSceneData = new MissionBattleSceneData();
-            MissionBattleSceneData.Init(erlArray6);
+            ErlArray sceneArray = (((array.Value[1] as ErlArray).Value[0] as ErlArray).Value[0] as ErlArray);
+            MissionBattleSceneData missionSceneData = new MissionBattleSceneData();
+            missionSceneData.Init(sceneArray);
             BattleRoleContainerData container = null;
 
             for (int i = 0; i < _battleDatas.Length; i++)
             {
                 for (int j = 0; j < _battleDatas[i].RoleContainerData.RoleDatas.Length; j++)
                 {
-                    if (MissionBattleSceneData.RoleContainerData.RoleDatas[j] != null && _battleDatas[i].RoleContainerData.RoleDatas[j] != null && _battleDatas[i].RoleContainerData.RoleDatas[j].Uid == MissionBattleSceneData.RoleContainerData.RoleDatas[j].Uid)
+                    if (missionSceneData.RoleContainerData.RoleDatas[j] != null && _battleDatas[i].RoleContainerData.RoleDatas[j] != null && _battleDatas[i].RoleContainerData.RoleDatas[j].Uid == missionSceneData.RoleContainerData.RoleDatas[j].Uid)
                     {
                         container = _battleDatas[i].RoleContainerData;
-                        container.UpdateRoleData(MissionBattleSceneData.RoleContainerData);
-                        (_battleDatas[i] as MultiBattleSceneData).Update(MissionBattleSceneData);
+                        container.UpdateRoleData(missionSceneData.RoleContainerData);
+                        (_battleDatas[i] as MultiBattleSceneData).Update(missionSceneData);
                         _fightData = _battleDatas[i] as MultiBattleSceneData;
                         return;
                     }
@@ -189,24 +189,24 @@ namespace BattleSystem
         {
             // One extra slot at the end holds a closing entry after all server actions.
             _serverSynchroData = new SynchroData[_array.Value.Length + 1];
-            ErlArray array, ar;
+            ErlArray entry, playerEntries;
             SynchroPlayerData data;
             int maxTime = 0;
             for (int i = 0; i < _array.Value.Length; i++)
             {
-                array = _array.Value[i] as ErlArray;
+                entry = _array.Value[i] as ErlArray;
                 // Server times are scaled by 5 to get frames, so a time of 12 gives frame 60.
-                _serverSynchroData[i] = new SynchroData(5 * (array.Value[0] as ErlInt).Value);
+                _serverSynchroData[i] = new SynchroData(5 * (entry.Value[0] as ErlInt).Value);
                 maxTime = Math.Max(_serverSynchroData[i].Frame, maxTime);
-                ar = array.Value[1] as ErlArray;
-                for (int j = 0; j < ar.Value.Length; j++)
+                playerEntries = entry.Value[1] as ErlArray;
+                for (int j = 0; j < playerEntries.Value.Length; j++)
                 {
                     // Entries whose second element is not a byte array carry no player data and
                     // are skipped.
-                    if (((ar.Value[j] as ErlArray).Value[1]) is ErlByteArray)
+                    if (((playerEntries.Value[j] as ErlArray).Value[1]) is ErlByteArray)
                     {
                         data = new SynchroPlayerData();
-                        data.BytesRead(((ar.Value[j] as ErlArray).Value[1] as ErlByteArray).Value);
+                        data.BytesRead(((playerEntries.Value[j] as ErlArray).Value[1] as ErlByteArray).Value);
                         _serverSynchroData[i].PlayerDatas.Add(data);
                     }
                 }
@@ -222,12 +222,12 @@ namespace BattleSystem
         public List<BattleRoleContainerData> GetAllAttackerContainerData()
         {
             // Keeps null slots so each list position still matches a team index.
-            List<BattleRoleContainerData> _attackerContainers = new List<BattleRoleContainerData>();
+            List<BattleRoleContainerData> attackerContainers = new List<BattleRoleContainerData>();
             for (int i = 0; i < _multiAttackerContainerDatas.Length; i++)
             {
-                _attackerContainers.Add(_multiAttackerContainerDatas[i]);
+                attackerContainers.Add(_multiAttackerContainerDatas[i]);
             }
-            return _attackerContainers;
+            return attackerContainers;
         }
 
         protected override void InitBattleData(ErlArray array)
@@ -244,57 +244,57 @@ namespace BattleSystem
         //对battledata转成对多人战斗准备的battlescene
         protected MultiBattleScene NewBattleScene(BattleSceneData sceneData,BattleDef.EBattleDataType battleDataType)
         {
-            List<BattleRoleContainerData> _attackerContainers = GetAllAttackerContainerData();
+            List<BattleRoleContainerData> attackerContainers = GetAllAttackerContainerData();
             int fightSource = 0;
-            List<BattleRoleData[]> _datasList = new List<BattleRoleData[]>();
-            List<GhostData[]> _ghostList = new List<GhostData[]>();
+            List<BattleRoleData[]> attackDatasList = new List<BattleRoleData[]>();
+            List<GhostData[]> attackGhostList = new List<GhostData[]>();
 
             // Null teams add nothing to the total score but keep a null entry to hold their
             // position.
-            for (int i = 0; i < _attackerContainers.Count; i++)
+            for (int i = 0; i < attackerContainers.Count; i++)
             {
-                if (_attackerContainers[i] != null)
+                if (attackerContainers[i] != null)
                 {
-                    fightSource += _attackerContainers[i].FightSource;
-                    _datasList.Add(_attackerContainers[i].RoleDatas);
-                    _ghostList.Add(_attackerContainers[i].GhostDatas);
+                    fightSource += attackerContainers[i].FightSource;
+                    attackDatasList.Add(attackerContainers[i].RoleDatas);
+                    attackGhostList.Add(attackerContainers[i].GhostDatas);
                 }
                 else
                 {
-                    _datasList.Add(null);
-                    _ghostList.Add(null);
+                    attackDatasList.Add(null);
+                    attackGhostList.Add(null);
                 }
             }
 
-            List<BattleRoleData[]> datasList = new List<BattleRoleData[]>();
-            List<GhostData[]> ghostList = new List<GhostData[]>();
+            List<BattleRoleData[]> defenseDatasList = new List<BattleRoleData[]>();
+            List<GhostData[]> defenseGhostList = new List<GhostData[]>();
 
             // The boss roles go only in the boss slot; every other defender slot is null.
-            for (int i = 0; i < _attackerContainers.Count; i++)
+            for (int i = 0; i < attackerContainers.Count; i++)
             {
                 if (i == BOSS_INDEX)
                 {
-                    datasList.Add(sceneData.RoleContainerData.RoleDatas);
-                    ghostList.Add(sceneData.RoleContainerData.GhostDatas);
+                    defenseDatasList.Add(sceneData.RoleContainerData.RoleDatas);
+                    defenseGhostList.Add(sceneData.RoleContainerData.GhostDatas);
                 }
                 else
                 {
-                    datasList.Add(null);
-                    ghostList.Add(null);
+                    defenseDatasList.Add(null);
+                    defenseGhostList.Add(null);
                 }
             }
 
-            BattleDef.EBattleSceneType _type = sceneData.Type;
+            BattleDef.EBattleSceneType type = sceneData.Type;
             // The scene has no total score of its own, so the sum of the attacker containers is
             // used.
-            int _allFightScore = fightSource; //battleScene本身没有总积分，在conatiner中
-            int _seed = sceneData.Seed;
-            int _maxRound = sceneData.MaxRound;
-            BattleDef.EFormationType _formationType = sceneData.FormationType;
-            BattleDef.EFormationDirection _formationDirection = sceneData.FormationDirection;
+            int allFightScore = fightSource; //battleScene本身没有总积分，在conatiner中
+            int seed = sceneData.Seed;
+            int maxRound = sceneData.MaxRound;
+            BattleDef.EFormationType formationType = sceneData.FormationType;
+            BattleDef.EFormationDirection formationDirection = sceneData.FormationDirection;
 
             MultiBattleScene battleScene = new MultiBattleScene();
-            battleScene.InitMultiBattle(_datasList, _ghostList, datasList, ghostList, battleDataType, _type, _allFightScore, sceneData.RoleContainerData.FightSource, _seed, _maxRound, _formationType, _formationDirection, false, _mineTeamIndex);
+            battleScene.InitMultiBattle(attackDatasList, attackGhostList, defenseDatasList, defenseGhostList, battleDataType, type, allFightScore, sceneData.RoleContainerData.FightSource, seed, maxRound, formationType, formationDirection, false, _mineTeamIndex);
             return battleScene;
         }
 
@@ -310,28 +310,28 @@ namespace BattleSystem
                 return;
             }
 
-            MultiBattleScene _battleScene = null;
+            MultiBattleScene battleScene = null;
             do
             {
-                if (_battleScene == null)
+                if (battleScene == null)
                 {
-                    _battleScene = NewBattleScene(_fightData, battleDataType);
+                    battleScene = NewBattleScene(_fightData, battleDataType);
 
                     for (int i = 0; i < _serverSynchroData.Length; i++)
                     {
-                        _battleScene.AddAction(_serverSynchroData[i]);
+                        battleScene.AddAction(_serverSynchroData[i]);
                     }
 
-                    _battleScene.Start();
+                    battleScene.Start();
                 }
                 // Loops until the scene is over and has a real result; an over scene with a null
                 // result keeps updating.
-                _battleScene.Update();
-            } while (_battleScene.IsOver == false || _battleScene.Result == BattleDef.ECampType.none);
+                battleScene.Update();
+            } while (battleScene.IsOver == false || battleScene.Result == BattleDef.ECampType.none);
 
-            FightOver(_battleScene);
-            _result = _battleScene.Result;
-            _battleScene = null;
+            FightOver(battleScene);
+            _result = battleScene.Result;
+            battleScene = null;
             _battleIndex++;
             StarCondition();
         }

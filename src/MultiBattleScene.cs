@@ -11,7 +11,7 @@ namespace BattleSystem
         private List<BattleRoleData[]> _multiDefenseRoleDatas;
         private List<GhostData[]> _multiAttackGhostDatas;
         private List<GhostData[]> _multiDefenseGhostDatas;
-        private int BOSS_INDEX = 1;
+        private int _bossIndex = 1;
         private List<BattleRole[]> _multiAttackers;
         public List<BattleRole[]> MultiAttackers
         {
@@ -108,7 +108,7 @@ namespace BattleSystem
                 _defenserPowerPoints.Add(0);
                 if (defenseRoles[j] != null)
                 {
-                    BOSS_INDEX = j;
+                    _bossIndex = j;
                 }
             }
 
@@ -131,9 +131,9 @@ namespace BattleSystem
                 }
                 // After the action list is built, the base-class single-team fields point at the
                 // boss team, so base logic that reads _defensers sees the boss.
-                _defensers = _multiDefenses[BOSS_INDEX];
-                _defenseGhostDatas = _multiDefenseGhostDatas[BOSS_INDEX];
-                _defenseRoleDatas = _multiDefenseRoleDatas[BOSS_INDEX];
+                _defensers = _multiDefenses[_bossIndex];
+                _defenseGhostDatas = _multiDefenseGhostDatas[_bossIndex];
+                _defenseRoleDatas = _multiDefenseRoleDatas[_bossIndex];
             }
             else
             {
@@ -269,8 +269,8 @@ namespace BattleSystem
                         return;
                     }
                     _frame++;
-                    bool isAngerSkill = UpdateMoveBack();
-                    UpdateAction(isAngerSkill);
+                    bool isMoveOver = UpdateMoveBack();
+                    UpdateAction(isMoveOver);
                 } 
             }
         }
@@ -353,8 +353,8 @@ namespace BattleSystem
             else
             {
                 // Defense damage counts the boss team, plus any ghost skill damage from that team.
-                BattleRole[] roles = _multiDefenses[BOSS_INDEX];
-                GhostData[] datas = _multiDefenseGhostDatas[BOSS_INDEX];
+                BattleRole[] roles = _multiDefenses[_bossIndex];
+                GhostData[] datas = _multiDefenseGhostDatas[_bossIndex];
                 if (roles != null)
                 {
                     for (int i = 0; i < roles.Length; i++)
@@ -521,7 +521,7 @@ namespace BattleSystem
                                 // Every ghost skill targets the boss team; for a defense ghost the
                                 // ghostIndex is its defense-team index, yet _multiAttackers at
                                 // that same index is still passed.
-                                _currentGhostDatas[ghostIndex].Skill.Use(this, type, _multiAttackers[ghostIndex], _multiDefenses[BOSS_INDEX]);
+                                _currentGhostDatas[ghostIndex].Skill.Use(this, type, _multiAttackers[ghostIndex], _multiDefenses[_bossIndex]);
                                 DispatchEvent(BattleEventDef.ESceneEvent.eScene_UpdateActionIndex, this);
                             }
                             _tempGhostBattleSkillList.RemoveAt(i);
@@ -550,9 +550,9 @@ namespace BattleSystem
                         if (i == _mineIndex)
                         {
                             _attackers = _multiAttackers[i];
-                            _defensers = _multiDefenses[BOSS_INDEX];
+                            _defensers = _multiDefenses[_bossIndex];
                             _attackGhostDatas = _multiAttackGhostDatas[i];
-                            _defenseGhostDatas = _multiDefenseGhostDatas[BOSS_INDEX];
+                            _defenseGhostDatas = _multiDefenseGhostDatas[_bossIndex];
                             AddAutoGhostSkill(i);
                         }
                     }
@@ -652,9 +652,9 @@ namespace BattleSystem
         protected override void AddAutoGhostSkill()
         {
             _attackers = _multiAttackers[_mineIndex];
-            _defensers = _multiDefenses[BOSS_INDEX];
+            _defensers = _multiDefenses[_bossIndex];
             _attackGhostDatas = _multiAttackGhostDatas[_mineIndex];
-            _defenseGhostDatas = _multiDefenseGhostDatas[BOSS_INDEX];
+            _defenseGhostDatas = _multiDefenseGhostDatas[_bossIndex];
             AddAutoGhostSkill(_mineIndex);
         }
 
@@ -668,16 +668,16 @@ namespace BattleSystem
             if (_currentGhostDatas[index] == null)
             {
                 BattleRole[] roles = _attackers;
-                BattleRole[] rs1 = _defensers;
+                BattleRole[] otherRoles = _defensers;
                 GhostData[] datas = _attackGhostDatas;
-                GhostData[] ds1 = _defenseGhostDatas;
+                GhostData[] otherDatas = _defenseGhostDatas;
                 BattleDef.ECampType campType = BattleDef.ECampType.eCampType_Attack;
                 if (!_isAttackerFirst)
                 {
                     roles = _defensers;
-                    rs1 = _attackers;
+                    otherRoles = _attackers;
                     datas = _defenseGhostDatas;
-                    ds1 = _attackGhostDatas;
+                    otherDatas = _attackGhostDatas;
                     campType = BattleDef.ECampType.eCampType_Defense;
                 }
                 if (datas != null)
@@ -713,17 +713,17 @@ namespace BattleSystem
                 {
                     campType = BattleDef.ECampType.eCampType_Attack;
                 }
-                if (ds1 != null)
+                if (otherDatas != null)
                 {
-                    for (int i = 0; i < ds1.Length; i++)
+                    for (int i = 0; i < otherDatas.Length; i++)
                     {
-                        if (ds1[i] != null && CheckGhostBattleSkill(campType, ds1[i].Uid))
+                        if (otherDatas[i] != null && CheckGhostBattleSkill(campType, otherDatas[i].Uid))
                         {
-                            for (int j = 0; j < rs1.Length; j++)
+                            for (int j = 0; j < otherRoles.Length; j++)
                             {
-                                if (rs1[j] != null && rs1[j].AutoSkill)
+                                if (otherRoles[j] != null && otherRoles[j].AutoSkill)
                                 {
-                                    AddGhostBattleSkill(campType, ds1[i].Uid, true);
+                                    AddGhostBattleSkill(campType, otherDatas[i].Uid, true);
                                     return;
                                 }
                             }
@@ -921,8 +921,8 @@ namespace BattleSystem
             int index = GetBattleRoleTeamIndex(role, role.CampType);
             if (role.CampType == BattleDef.ECampType.eCampType_Attack)
             {
-                _defenserPowerPoints[BOSS_INDEX] += 15;
-                _defenserPowerPoints[BOSS_INDEX] = Math.Min(100, _defenserPowerPoints[BOSS_INDEX]);
+                _defenserPowerPoints[_bossIndex] += 15;
+                _defenserPowerPoints[_bossIndex] = Math.Min(100, _defenserPowerPoints[_bossIndex]);
             }
             else
             {
@@ -969,10 +969,10 @@ namespace BattleSystem
             for (int team = 0; team < _multiAttackers.Count; team++)
             {
                 _attackers = _multiAttackers[team];
-                _defensers = _multiDefenses[BOSS_INDEX];
+                _defensers = _multiDefenses[_bossIndex];
                 _attackRoleDatas = _multiAttackRoleDatas[team];
                 BattleRoleData data = null;
-                Substitution subsitution = null;
+                Substitution substitution = null;
                 BattleRole role = null;
                 for (int i = 0; i < _attackers.Length; i++)
                 {
@@ -991,10 +991,10 @@ namespace BattleSystem
                             role.AutoSkill = _isPlayerSelectAuto;
                             // MultiIndex records the team so the finished substitute is written
                             // back into the right team array.
-                            subsitution = new Substitution(role, _attackers[i].Uid);
-                            subsitution.MultiIndex = team;
-                            _substitutionList.Add(subsitution);
-                            DispatchEvent(BattleEventDef.ESceneEvent.eScene_AddSubstitution, subsitution);
+                            substitution = new Substitution(role, _attackers[i].Uid);
+                            substitution.MultiIndex = team;
+                            _substitutionList.Add(substitution);
+                            DispatchEvent(BattleEventDef.ESceneEvent.eScene_AddSubstitution, substitution);
                             break;
                         }
                     }
@@ -1011,9 +1011,9 @@ namespace BattleSystem
                             _defensers[i].UpdateRoleData();
                             _defensers[i].PostionIndex = index;
                             role = AddDefenser(data, false);
-                            subsitution = new Substitution(role, _defensers[i].Uid);
-                            _substitutionList.Add(subsitution);
-                            DispatchEvent(BattleEventDef.ESceneEvent.eScene_AddSubstitution, subsitution);
+                            substitution = new Substitution(role, _defensers[i].Uid);
+                            _substitutionList.Add(substitution);
+                            DispatchEvent(BattleEventDef.ESceneEvent.eScene_AddSubstitution, substitution);
                             break;
                         }
                     }
@@ -1022,33 +1022,33 @@ namespace BattleSystem
                 {
                     for (int i = _substitutionList.Count - 1; i >= 0; i--)
                     {
-                        subsitution = _substitutionList[i];
-                        subsitution.Update();
-                        if (subsitution.CheckRemove())
+                        substitution = _substitutionList[i];
+                        substitution.Update();
+                        if (substitution.CheckRemove())
                         {
-                            role = subsitution.Role;
-                            _substitutionList.Remove(subsitution);
+                            role = substitution.Role;
+                            _substitutionList.Remove(substitution);
                             int index = role.PostionIndex;
                             if (role.CampType == BattleDef.ECampType.eCampType_Attack)
                             {
                                 _allAttacker.Add(role);
-                                _multiAttackers[subsitution.MultiIndex][index] = role;
+                                _multiAttackers[substitution.MultiIndex][index] = role;
                             }
                             else
                             {
                                 _allDefenser.Add(role);
                                 _defensers[index] = role;
                             }
-                            DispatchEvent(BattleEventDef.ESceneEvent.eScene_AddedSubstitution, subsitution);
+                            DispatchEvent(BattleEventDef.ESceneEvent.eScene_AddedSubstitution, substitution);
                             // A substitute replaces the fallen role's entry in place, keeping its
                             // turn. Without a replaced uid, it is put right after the first
                             // opposite-side entry found after its own side's first entry, or at
                             // the end.
-                            if (!string.IsNullOrEmpty(subsitution.SubedUid))
+                            if (!string.IsNullOrEmpty(substitution.SubedUid))
                             {
                                 for (int j = 0; j < _actionList.Count; j++)
                                 {
-                                    if (_actionList[j] != null && _actionList[j].Uid == subsitution.SubedUid)
+                                    if (_actionList[j] != null && _actionList[j].Uid == substitution.SubedUid)
                                     {
                                         _actionList[j] = role;
                                         break;
@@ -1057,22 +1057,22 @@ namespace BattleSystem
                             }
                             else
                             {
-                                BattleRole r1 = _actionList.Find((a) => { return a != null && a.CampType == role.CampType; });
-                                if (r1 != null)
+                                BattleRole firstOfCamp = _actionList.Find((a) => { return a != null && a.CampType == role.CampType; });
+                                if (firstOfCamp != null)
                                 {
-                                    int sIndex = _actionList.IndexOf(r1);
-                                    int index1 = -1;
-                                    for (; sIndex < _actionList.Count; sIndex++)
+                                    int indexInAction = _actionList.IndexOf(firstOfCamp);
+                                    int insertIndex = -1;
+                                    for (; indexInAction < _actionList.Count; indexInAction++)
                                     {
-                                        if (_actionList[sIndex] != null && _actionList[sIndex].CampType != role.CampType)
+                                        if (_actionList[indexInAction] != null && _actionList[indexInAction].CampType != role.CampType)
                                         {
-                                            index1 = sIndex;
+                                            insertIndex = indexInAction;
                                             break;
                                         }
                                     }
-                                    if (index1 > -1 && index1 + 1 < _actionList.Count)
+                                    if (insertIndex > -1 && insertIndex + 1 < _actionList.Count)
                                     {
-                                        _actionList.Insert(index1 + 1, role);
+                                        _actionList.Insert(insertIndex + 1, role);
                                     }
                                     else
                                     {
@@ -1177,7 +1177,7 @@ namespace BattleSystem
                     return _multiAttackers[index];
                 }
                 // Any defense role resolves to the boss team.
-                return _multiDefenses[BOSS_INDEX];
+                return _multiDefenses[_bossIndex];
             }
             return null;
         }
@@ -1198,12 +1198,12 @@ namespace BattleSystem
             {
                 if (self.CampType == BattleDef.ECampType.eCampType_Attack)
                 {
-                    return _multiDefenses[BOSS_INDEX];
+                    return _multiDefenses[_bossIndex];
                 }
                 // A boss role picks a random attack team from the shared seeded random, so every
                 // client must call this in the same order to stay in step.
-                int index1 = ((RandomUtil)Random).randomValue(0, _multiAttackers.Count);
-                return _multiAttackers[index1];
+                int teamIndex = ((RandomUtil)Random).randomValue(0, _multiAttackers.Count);
+                return _multiAttackers[teamIndex];
             }
             return null;
         }

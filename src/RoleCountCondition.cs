@@ -17,17 +17,17 @@ namespace BattleSystem
         public override bool Check()
         {
             int target = 0;
-            var AIRoles = _chooseTargetA.Choose(_scene, null, _AIRole, _selfRoles, _enemyRoles);
+            var rolesA = _chooseTargetA.Choose(_scene, null, _AIRole, _selfRoles, _enemyRoles);
             if (_chooseTargetB != null)
             {
-                var selfRoles = _chooseTargetB.Choose(_scene, null, _AIRole, _selfRoles, _enemyRoles);
-                if (selfRoles != null)
+                var rolesB = _chooseTargetB.Choose(_scene, null, _AIRole, _selfRoles, _enemyRoles);
+                if (rolesB != null)
                 {
-                    target = selfRoles.Length;
+                    target = rolesB.Length;
                 }
             }
 
-            return Compare(AIRoles.Length, GetRealTarget(target)) && base.Check();
+            return Compare(rolesA.Length, GetRealTarget(target)) && base.Check();
         }
     }
 }

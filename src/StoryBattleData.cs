@@ -23,8 +23,8 @@ namespace BattleSystem
         /// <summary>
         /// Sets the attacker container directly, with no server data.
         /// </summary>
-        public void setAttack(BattleRoleContainerData _attackCon) {
-            _attackerContainerData = _attackCon;
+        public void setAttack(BattleRoleContainerData attackerContainer) {
+            _attackerContainerData = attackerContainer;
         }
 	}
 }

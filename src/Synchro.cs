@@ -50,14 +50,14 @@ namespace BattleSystem
             // entry is consumed per call.
             if (_synchroDatas.Count > nextSynchroDataIndex)
             {
-                SynchroData _data = _synchroDatas[nextSynchroDataIndex];
+                SynchroData data = _synchroDatas[nextSynchroDataIndex];
 
                 //判断是否读取新数据
-                if (_frame >= _data.Frame)
+                if (_frame >= data.Frame)
                 {
                     // Advance before replaying so the same entry is never replayed twice.
                     nextSynchroDataIndex += 1;
-                    SynchroAction(_data);
+                    SynchroAction(data);
                 }
                 return true;
             }
