@@ -425,7 +425,7 @@ namespace BattleSystem
 			this._sid = (array.Value[index++] as ErlInt).Value.ToString();
 			this._uid = (array.Value[index++] as ErlLong).Value.ToString();
 			this._name = array.Value[index++].getValueString();
-			this._campType = (BattleDef.ECampType)Enum.ToObject(typeof(BattleDef.ECampType), (array.Value[index++] as ErlInt).Value);
+			this._campType = (BattleDef.ECampType)(array.Value[index++] as ErlInt).Value;
 			// The server sends positions counting from 1 and they are stored counting from 0, so a
 			// wire value of 1 becomes index 0.
 			this._postionIndex = (array.Value[index++] as ErlInt).Value - 1;
@@ -507,13 +507,13 @@ namespace BattleSystem
 			{
 				// The value is in ten-thousandths, so 2500 adds 0.25. It is added with +=, so
 				// repeated entries add up and earlier values are never cleared by either Init.
-				this._extendsAttackRate += (float)value / 10000f;
+				this._extendsAttackRate += value / 10000f;
 				return;
 			}
 			if (id == BattleRoleData.EXTEND_DEFENSERATE_ID)
 			{
 				// Uses the same ten-thousandths scale as the attack rate, so 500 adds 0.05.
-				this._extendsDefenseRate += (float)value / 10000f;
+				this._extendsDefenseRate += value / 10000f;
 			}
 		}
 

@@ -327,7 +327,7 @@ namespace BattleSystem
 									if (role.RoundState==BattleDef.ERoleRoundState.eRound_Idle)
 									{
 										AddPowerPoint(role);
-										DispatchEvent((Enum)BattleEventDef.ESceneEvent.eScene_UpdateActionIndex, this);
+										DispatchEvent(BattleEventDef.ESceneEvent.eScene_UpdateActionIndex, this);
 										role.UseSkill(BattleDef.ESkillType.eNormal, 0, true);
 									}
 									role.Update(this);
@@ -460,7 +460,7 @@ namespace BattleSystem
 					// A new round allows one more spirit skill per side, so an auto one is tried
 					// at once.
 					AddAutoGhostSkill();
-					DispatchEvent((Enum)BattleEventDef.ESceneEvent.eScene_UpdateRoundNum, this);
+					DispatchEvent(BattleEventDef.ESceneEvent.eScene_UpdateRoundNum, this);
 				}
 				
 			}
@@ -484,7 +484,7 @@ namespace BattleSystem
 		public void Start()
 		{
 			_isStart=true;
-			DispatchEvent((Enum)BattleEventDef.ESceneEvent.eScene_BattleStart, this);
+			DispatchEvent(BattleEventDef.ESceneEvent.eScene_BattleStart, this);
 		}
 		
 		protected void GameOver(bool isOverRound)
@@ -493,7 +493,7 @@ namespace BattleSystem
 			{
 				_result=BattleDef.ECampType.eCampType_Defense;
 			}
-			DispatchEvent((Enum)BattleEventDef.ESceneEvent.eScene_BattleOver, this);
+			DispatchEvent(BattleEventDef.ESceneEvent.eScene_BattleOver, this);
 		}
 		
 		public int Frame
@@ -1070,7 +1070,7 @@ namespace BattleSystem
 				{
 					_lastDefenseGhostRound=_currentRound;
 				}
-				DispatchEvent((Enum)BattleEventDef.ESceneEvent.eScene_UpdateActionIndex, this);
+				DispatchEvent(BattleEventDef.ESceneEvent.eScene_UpdateActionIndex, this);
 				return true;
 				 
 			}
@@ -1205,7 +1205,7 @@ namespace BattleSystem
 								// command has to match a spirit on one of the two sides.
 								_currentGhostData.InitSkill();
 								_currentGhostData.Skill.Use(this, campType, GetSelfRoleDatas(campType), GetEnemyRoleDatas(campType));
-								DispatchEvent((Enum)BattleEventDef.ESceneEvent.eScene_UpdateActionIndex, this);
+								DispatchEvent(BattleEventDef.ESceneEvent.eScene_UpdateActionIndex, this);
 							}
 							_tempGhostBattleSkillList.RemoveAt(i);
 							break;
@@ -1216,7 +1216,7 @@ namespace BattleSystem
 			}
 			else
 			{
-				DispatchEvent((Enum)BattleEventDef.ESceneEvent.eScene_UpdateActionIndex, this);
+				DispatchEvent(BattleEventDef.ESceneEvent.eScene_UpdateActionIndex, this);
 			}
 			
 			if (_currentGhostData!=null)
@@ -1260,7 +1260,7 @@ namespace BattleSystem
 				_defenserPowerPoint=0;
 			}
 			
-			DispatchEvent((Enum)BattleEventDef.ESceneEvent.eScene_UpdateChangePower, this, campType);
+			DispatchEvent(BattleEventDef.ESceneEvent.eScene_UpdateChangePower, this, campType);
 		}
 		protected virtual void AddPowerPoint(BattleRole role)
 		{
@@ -1277,7 +1277,7 @@ namespace BattleSystem
 			}
 			
 			
-			DispatchEvent((Enum)BattleEventDef.ESceneEvent.eScene_UpdateChangePower, this, campType);
+			DispatchEvent(BattleEventDef.ESceneEvent.eScene_UpdateChangePower, this, campType);
 		}
     	
 		public virtual bool AddShapeChangeSkill(BattleRole battleRole, bool auto)
@@ -1527,7 +1527,7 @@ namespace BattleSystem
 			}
 			Substitution substitution=new Substitution(role, "");
 			_substitutionList.Add(substitution);
-			DispatchEvent((Enum)BattleEventDef.ESceneEvent.eScene_AddSubstitution, substitution);
+			DispatchEvent(BattleEventDef.ESceneEvent.eScene_AddSubstitution, substitution);
 		}
 		
 		/// <summary>
@@ -1557,7 +1557,7 @@ namespace BattleSystem
 				        role.AutoSkill=_isPlayerSelectAuto;
 						substitution=new Substitution(role, _attackers[i].Uid);
 						_substitutionList.Add(substitution);
-						DispatchEvent((Enum)BattleEventDef.ESceneEvent.eScene_AddSubstitution, substitution);
+						DispatchEvent(BattleEventDef.ESceneEvent.eScene_AddSubstitution, substitution);
 						break;
 					}
 				}
@@ -1576,7 +1576,7 @@ namespace BattleSystem
 						role=AddDefenser(roleData, false);
 						substitution=new Substitution(role, _defensers[i].Uid);
 						_substitutionList.Add(substitution);
-						DispatchEvent((Enum)BattleEventDef.ESceneEvent.eScene_AddSubstitution, substitution);
+						DispatchEvent(BattleEventDef.ESceneEvent.eScene_AddSubstitution, substitution);
 						break;
 					}
 				}
@@ -1603,7 +1603,7 @@ namespace BattleSystem
 							_allDefenser.Add(role);
 							_defensers[index] = role;
 						}
-						DispatchEvent((Enum)BattleEventDef.ESceneEvent.eScene_AddedSubstitution, substitution);
+						DispatchEvent(BattleEventDef.ESceneEvent.eScene_AddedSubstitution, substitution);
 						// A substitute for a dead role takes that role's place in the turn order;
 						// a story substitute with no replaced uid is inserted after the first role
 						// of the other side that follows its own side's first entry, or appended.

@@ -415,7 +415,7 @@ namespace BattleSystem
             {
                 role = _actionList[i];
                 if (role != null && !role.IsDead() &&
-                    (int)role.RoundState < (int)BattleDef.ERoleRoundState.eRound_Attack &&
+                    role.RoundState < BattleDef.ERoleRoundState.eRound_Attack &&
                     role.RoundState == BattleDef.ERoleRoundState.eRound_Idle &&
                     role.AutoSkill && !role.CheckControl(BattleDef.EControlType.WarCry) &&
                     !role.CheckControl(BattleDef.EControlType.Charm))
@@ -847,9 +847,9 @@ namespace BattleSystem
                     if (_frame >= _shapeChangeSkillList[i].Frame)
                     {
                         BattleRole role = GetBattleRole(_shapeChangeSkillList[i].Uid);
-                        if (role != null && !role.IsDead() && (int)role.RoundState < (int)BattleDef.ERoleRoundState.eRound_Attack)
+                        if (role != null && !role.IsDead() && role.RoundState < BattleDef.ERoleRoundState.eRound_Attack)
                         {
-                            if ((int)role.RoundState == (int)BattleDef.ERoleRoundState.eRound_SkillIdle)
+                            if (role.RoundState == BattleDef.ERoleRoundState.eRound_SkillIdle)
                             {
                                 role.RoundState = BattleDef.ERoleRoundState.eRound_Idle;
                                 role.UseSkill(BattleDef.ESkillType.eShapeChange, 0, _shapeChangeSkillList[i].Auto);
@@ -1202,7 +1202,7 @@ namespace BattleSystem
                 }
                 // A boss role picks a random attack team from the shared seeded random, so every
                 // client must call this in the same order to stay in step.
-                int teamIndex = ((RandomUtil)Random).randomValue(0, _multiAttackers.Count);
+                int teamIndex = Random.randomValue(0, _multiAttackers.Count);
                 return _multiAttackers[teamIndex];
             }
             return null;

@@ -52,7 +52,7 @@ namespace BattleSystem
                 absorbValue = System.Math.Abs(absorbValue);
                 if (config.absorbValueType == BattleDef.EBufferValueType.Absolute)
                 {
-                    absorbValue = (float)config.absorbValue;
+                    absorbValue = config.absorbValue;
                 }
                 if (absorbValue > hurt)
                 {
