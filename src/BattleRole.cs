@@ -195,15 +195,13 @@ namespace BattleSystem {
 
         private float AddValueLife {
             get {
-                float add = GetBufferAddValue(BattleDef.EBufferAttributeType.MaxHp, BattleDef.EBufferValueType.Absolute);
-                return add;
+                return GetBufferAddValue(BattleDef.EBufferAttributeType.MaxHp, BattleDef.EBufferValueType.Absolute);
             }
         }
 
         private float AddRateLife {
             get {
-                float add = GetBufferAddValue(BattleDef.EBufferAttributeType.MaxHp, BattleDef.EBufferValueType.Percent);
-                return add;
+                return GetBufferAddValue(BattleDef.EBufferAttributeType.MaxHp, BattleDef.EBufferValueType.Percent);
             }
         }
 
@@ -429,13 +427,11 @@ namespace BattleSystem {
         public int GetPhysicalAttack(string excludeBufferId = null) {
             // This uses the same formula as MaxHP: base*(1+percent)+flat. If excludeBufferId is
             // given, that buffer's own contribution is left out.
-            int attack = (int)(_basePhysicalAttack * (1f + GetAddRatePhysicalAttack(excludeBufferId)) + GetAddValuePhysicalAttack(excludeBufferId));
-            return attack;
+            return (int)(_basePhysicalAttack * (1f + GetAddRatePhysicalAttack(excludeBufferId)) + GetAddValuePhysicalAttack(excludeBufferId));
         }
 
         public int GetMagicAttack(string excludeBufferId = null) {
-            int attack = (int)(_baseMagicAttack * (1f + GetAddRateMagicAttack(excludeBufferId)) + GetAddValueMagicAttack(excludeBufferId));
-            return attack;
+            return (int)(_baseMagicAttack * (1f + GetAddRateMagicAttack(excludeBufferId)) + GetAddValueMagicAttack(excludeBufferId));
         }
 
         public int GetPhysicalDefense(string excludeBufferId = null) {
@@ -451,37 +447,29 @@ namespace BattleSystem {
         }
 
         private float GetAddValuePhysicalAttack(string excludeBufferId = null) {
-            float add = GetBufferAddValue(BattleDef.EBufferAttributeType.Attack, BattleDef.EBufferValueType.Absolute, excludeBufferId);
-            return add;
+            return GetBufferAddValue(BattleDef.EBufferAttributeType.Attack, BattleDef.EBufferValueType.Absolute, excludeBufferId);
         }
         private float GetAddRatePhysicalAttack(string excludeBufferId = null) {
-            float add = GetBufferAddValue(BattleDef.EBufferAttributeType.Attack, BattleDef.EBufferValueType.Percent, excludeBufferId);
-            return add;
+            return GetBufferAddValue(BattleDef.EBufferAttributeType.Attack, BattleDef.EBufferValueType.Percent, excludeBufferId);
         }
         private float GetAddValuePhysicalDefense(string excludeBufferId = null) {
-            float add = GetBufferAddValue(BattleDef.EBufferAttributeType.PhysicalDefense, BattleDef.EBufferValueType.Absolute, excludeBufferId);
-            return add;
+            return GetBufferAddValue(BattleDef.EBufferAttributeType.PhysicalDefense, BattleDef.EBufferValueType.Absolute, excludeBufferId);
         }
         private float GetAddRatePhysicalDefense(string excludeBufferId = null) {
-            float add = GetBufferAddValue(BattleDef.EBufferAttributeType.PhysicalDefense, BattleDef.EBufferValueType.Percent, excludeBufferId);
-            return add;
+            return GetBufferAddValue(BattleDef.EBufferAttributeType.PhysicalDefense, BattleDef.EBufferValueType.Percent, excludeBufferId);
         }
 
         private float GetAddValueMagicAttack(string excludeBufferId = null) {
-            float add = GetBufferAddValue(BattleDef.EBufferAttributeType.Attack, BattleDef.EBufferValueType.Absolute, excludeBufferId);
-            return add;
+            return GetBufferAddValue(BattleDef.EBufferAttributeType.Attack, BattleDef.EBufferValueType.Absolute, excludeBufferId);
         }
         private float GetAddRateMagicAttack(string excludeBufferId = null) {
-            float add = GetBufferAddValue(BattleDef.EBufferAttributeType.Attack, BattleDef.EBufferValueType.Percent, excludeBufferId);
-            return add;
+            return GetBufferAddValue(BattleDef.EBufferAttributeType.Attack, BattleDef.EBufferValueType.Percent, excludeBufferId);
         }
         private float GetAddValueMagicDefense(string excludeBufferId = null) {
-            float add = GetBufferAddValue(BattleDef.EBufferAttributeType.MagicDefense, BattleDef.EBufferValueType.Absolute, excludeBufferId);
-            return add;
+            return GetBufferAddValue(BattleDef.EBufferAttributeType.MagicDefense, BattleDef.EBufferValueType.Absolute, excludeBufferId);
         }
         private float GetAddRateMagicDefense(string excludeBufferId = null) {
-            float add = GetBufferAddValue(BattleDef.EBufferAttributeType.MagicDefense, BattleDef.EBufferValueType.Percent, excludeBufferId);
-            return add;
+            return GetBufferAddValue(BattleDef.EBufferAttributeType.MagicDefense, BattleDef.EBufferValueType.Percent, excludeBufferId);
         }
 
         public void DecrHP(int decrHP, bool isCritical, params object[] objs) {

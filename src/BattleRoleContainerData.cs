@@ -46,11 +46,6 @@ namespace BattleSystem
             {
                 if (roleArray.Value[i] is ErlArray)
                 {
-                    // This first object is built and then replaced; only the second one is stored.
-                    data = new BattleRoleData();
-                    data.Init(roleArray.Value[i] as ErlArray);
-                    data.UserLevel = userLevel;
-
                     data = new BattleRoleData();
                     data.Init(roleArray.Value[i] as ErlArray);
                     data.UserLevel = userLevel;                   

@@ -40,8 +40,9 @@ namespace BattleSystem
             _effects = effects;
             _selfAddAnger = selfAddAnger;
             _targetAddAnger = targetAddAnger;
-            // Every skill starts as multi-target; callers may change it through IsMultiTagSkill.
-            _isMultiTagSkill = true;;
+            // Every skill starts with the tag set; the multi-team scene clears it once it has sent the
+            // skill to the server.
+            _isMultiTagSkill = true;
         }
 
 

@@ -120,9 +120,8 @@ namespace BattleSystem {
         /// </summary>
         public override void Effect(BattleScene battleScene,BattleSkill skill,BattleRole self) {
             base.Effect(battleScene,skill,self);
-            BattleParams bP = _battleParams;
             if (_stateType == BattleDef.EEffectStateType.eState_ChooseTargeted) {
-                BattleRole[] targets = bP.Targets;
+                BattleRole[] targets = _battleParams.Targets;
                 _attackIndex = 0;
                 // The number of hits is the number of volleys. Damage rolled on the first volley
                 // is divided by this count.
@@ -142,7 +141,7 @@ namespace BattleSystem {
             } else if (_stateType == BattleDef.EEffectStateType.eState_Spread) {
                 UpdateSpread(battleScene,self);
                 if (IsBulletSpread(battleScene)) {
-                    AddBullet(bP.Targets,self);
+                    AddBullet(_battleParams.Targets,self);
                 }
             }
             UpdateBullet(battleScene,skill,self);
@@ -233,7 +232,6 @@ namespace BattleSystem {
         /// hit flag.
         /// </summary>
         private void Hit(BattleScene battleScene, BattleRole self, BattleSkill skill, Bullet bullet,int targetIndex) {
-            BattleParams bP = _battleParams;
             if (bullet.AttackIndex == 0) { //打中第一颗子弹时，计算伤害、暴击、怒气
                 // Attacker rage is granted once per use, not once per target.
                 if (!_isAddAnger) {
@@ -275,14 +273,14 @@ namespace BattleSystem {
                 }
                 bullet.Target.ReduceHurt(HurtType,ref attackHurt);
                 bullet.Target.RemoveTimeOutShield();
-                // Damage is capped at current HP, so AllHurt and bP.Hurt count only HP actually
+                // Damage is capped at current HP, so AllHurt and _battleParams.Hurt count only HP actually
                 // removed.
                 if (attackHurt > bullet.Target.HP) {
                     attackHurt = bullet.Target.HP;
                 }
                 _attackHurt[targetIndex] -= attackHurt;
                 //计算总伤害
-                bP.Hurt += (int)attackHurt;
+                _battleParams.Hurt += (int)attackHurt;
                 self.AllHurt += (int)attackHurt;
                 self.DispatchEvent(BattleEventDef.ERoleEvent.eRole_AttackHurt,self, this, new BattleRole[] { bullet.Target });
                 // The critical flag is only shown on the first volley.

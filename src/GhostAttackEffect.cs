@@ -48,16 +48,14 @@ namespace BattleSystem {
                 // An impact frame and a damage frame may fall on the same frame; both then fire.
                 if (_currentFrame == bulletHitFrame) {
                     _currentBulletHitIndex++;
-                    BattleParams bP = _battleParams;
-                    BattleRole[] targets = bP.Targets;
+                    BattleRole[] targets = _battleParams.Targets;
                     for (int i = 0; i < targets.Length; i++) {
                         targets[i].DispatchEvent(BattleEventDef.ERoleEvent.eRole_BeHit, targets[i], null, this);
                     }
                 }
                 if (_currentFrame == hitFrame) {
                     _currentHitIndex++;
-                    BattleParams bP = _battleParams;
-                    BattleRole[] targets = bP.Targets;
+                    BattleRole[] targets = _battleParams.Targets;
                     float attackHurt = BattleCalculate.GetGhostValue(skill, GhostBaseValue, GhostLevelGrowth, GhostExponentGrowth, GhostExponentRate, GhostValueType);
                     // Even split per damage frame. For example, 300 over 3 frames gives 100 each,
                     // before shields and the HP cap.

@@ -48,8 +48,7 @@ namespace BattleSystem
             // exponent growth.
             if (config.successProb == 0)
             {
-                var prob = (int)BattleCalculate.GetGhostValue(skill as GhostBattleSkill, GhostBaseValue, GhostLevelGrowth, GhostExponentGrowth, GhostExponentRate, GhostValueType);
-                return prob;
+                return (int)BattleCalculate.GetGhostValue(skill as GhostBattleSkill, GhostBaseValue, GhostLevelGrowth, GhostExponentGrowth, GhostExponentRate, GhostValueType);
             }
             return config.successProb;
         }

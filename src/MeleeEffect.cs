@@ -18,7 +18,6 @@ namespace BattleSystem
         public override void Effect(BattleScene battleScene, BattleSkill skill, BattleRole self)
         {
             base.Effect(battleScene, skill, self);
-            BattleParams param = _battleParams;
             // States are checked in order, so each call advances at most one phase; the methods
             // called here set the next state themselves.
             if (_stateType == BattleDef.EEffectStateType.eState_ChooseTargeted)
@@ -51,13 +50,11 @@ namespace BattleSystem
         }
         void Move(BattleScene battleScene, BattleRole self)
         {
-            BattleParams param = _battleParams;
-            _moveToTarget.Move(battleScene, self, param.Targets, this);
+            _moveToTarget.Move(battleScene, self, _battleParams.Targets, this);
         }
         public void UpdateMove(BattleScene battleScene, BattleRole self)
         {
-            BattleParams param = _battleParams;
-            _moveToTarget.UpdateMove(battleScene, self, param.Targets, this);
+            _moveToTarget.UpdateMove(battleScene, self, _battleParams.Targets, this);
         }
         public void Attack(BattleScene battleScene, BattleSkill battleSkill, BattleRole self)
         {
@@ -94,8 +91,7 @@ namespace BattleSystem
             }
             else if (_currentFrame == _config.hitFrames[_attackIndex])
             {
-                BattleParams param = _battleParams;
-                BattleRole[] targets = param.Targets;
+                BattleRole[] targets = _battleParams.Targets;
                 // Hit, crit and total damage are rolled once on the first hit and then paid out
                 // across the later hits.
                 if (_attackIndex == 0)
@@ -180,7 +176,7 @@ namespace BattleSystem
                             hurt = targets[i].HP;
                         }
                         _attackHurt[i] -= hurt;
-                        param.Hurt += (int)hurt;
+                        _battleParams.Hurt += (int)hurt;
                         self.AllHurt += (int)hurt;
                         self.DispatchEvent(BattleEventDef.ERoleEvent.eRole_Hit, self, this, targets);
                         targets[i].DispatchEvent(BattleEventDef.ERoleEvent.eRole_BeHit, targets[i], self, this);
@@ -214,9 +210,8 @@ namespace BattleSystem
             else if (_currentFrame <= 0)
             {
                 _stateType = BattleDef.EEffectStateType.eState_Attacked;
-                BattleParams param = _battleParams;
                 battleScene.DispatchEvent(BattleEventDef.ESceneEvent.eScene_UsedSkill, battleScene, self, skill, this);
-                self.DispatchEvent(BattleEventDef.ERoleEvent.eRole_UsedSkill, self, skill, param);
+                self.DispatchEvent(BattleEventDef.ERoleEvent.eRole_UsedSkill, self, skill, _battleParams);
             }
         }
         public string[] AttackEffectNames 

@@ -85,7 +85,6 @@ namespace BattleSystem
                 var initRoleDatas = data.GetAttackerContainerData().InitRoleDatas;
                 float initHpAll = 0;
                 float hpAll = 0;
-                int index = 0;
                 // Max HP is summed over every non-null starting attacker. Current HP is taken from
                 // the role with the same Uid, and a role missing from RoleDatas adds nothing.
                 for (int i = 0, max = initRoleDatas.Count; i < max; ++i)
@@ -101,7 +100,6 @@ namespace BattleSystem
                                 break;
                             }
                         }
-                        index += 1;
                     }
                 }
                 // num is a fraction here: 600 of 1000 HP gives 0.6, which fails when num is 0.7.

@@ -37,10 +37,8 @@ namespace BattleSystem
             ErlArray erlArray = (ErlArray)array.Value[index];
 
 
-            string s = erlArray.Value[0].getValueString();
-            int i = ((ErlInt)erlArray.Value[1]).Value;
             // Only the value 1 counts as a win.
-            _isWin = (i == 1 ? true : false);
+            _isWin = ((ErlInt)erlArray.Value[1]).Value == 1;
             awardErlArray1 = (ErlArray)erlArray.Value[2];
             awardErlArray2 = (ErlArray)erlArray.Value[3];
             InitBattleData(erlArray);

@@ -41,7 +41,6 @@ namespace BattleSystem
             if(_currentFrame == -1000)
                 return;
             _currentFrame--;
-            var config = GetConfig();
             if (_currentFrame >= 0)
             {
                 MoveBufferBullet(battleScene, self, _battleParams.Targets);
@@ -153,9 +152,8 @@ namespace BattleSystem
                 UpdateSpread(battleScene, self);
                 if (IsBulletSpread(battleScene))
                 {
-                    BattleParams param = _battleParams;
                     battleScene.DispatchEvent(BattleEventDef.ESceneEvent.eScene_UsedSkill, battleScene, self, skill, this);
-                    self.DispatchEvent(BattleEventDef.ERoleEvent.eRole_UsedSkill, self, skill, param);
+                    self.DispatchEvent(BattleEventDef.ERoleEvent.eRole_UsedSkill, self, skill, _battleParams);
                     StartBuffer(battleScene, skill, self);
                 }
             }   
