@@ -183,8 +183,8 @@ namespace BattleSystem
 			// Both sides have six fixed slots; AddAttacker and AddDefenser drop a role whose
 			// PostionIndex is 6 or higher, so the PostionIndex 6 that GetSubsitution looks for
 			// only ever comes from the bench.
-			_attackers=new BattleRole[6];
-			_defensers=new BattleRole[6];
+			_attackers=new BattleRole[BattleRoleContainerData.FIGHT_LENGTH];
+			_defensers=new BattleRole[BattleRoleContainerData.FIGHT_LENGTH];
 			for (int i=0; i<attackRoles.Length; i++)
 			{
 				if (attackRoles[i]!=null&&!attackRoles[i].IsDead)
@@ -1658,7 +1658,7 @@ namespace BattleSystem
 		/// </summary>
 		protected BattleRoleData GetSubsitution(BattleRoleData[] roleDatas)
 		{
-			int index=6;
+			int index=BattleRoleContainerData.FIGHT_LENGTH;
 			for (int i=0; i<roleDatas.Length; i++)
 			{
 				if (roleDatas[i]!=null && !roleDatas[i].IsDead && roleDatas[i].PostionIndex==index)

@@ -250,7 +250,7 @@ namespace BattleSystem {
                     if (_critical[targetIndex]) {
                         // Critical hits multiply the rolled damage by 1.5 before it is split
                         // across volleys.
-                        _attackHurt[targetIndex] = _attackHurt[targetIndex] * 1.5f;
+                        _attackHurt[targetIndex] = _attackHurt[targetIndex] * BattleCalculate.CRITICAL_HURT_RATE;
                     }
                     if (!bullet.Target.CheckControl(BattleDef.EControlType.AbsoluteDefense) && !bullet.Target.CheckControl(BattleDef.EControlType.AddPassivityAnger)) {
                         bullet.Target.IncrAnger(skill.TargetAddAnger,false);// 打中了，就加怒气

@@ -121,7 +121,7 @@ namespace BattleSystem
                             {
                                 // A critical hit scales the whole rolled damage, e.g. 200 becomes
                                 // 300.
-                                _attackHurt[i] *= 1.5f;
+                                _attackHurt[i] *= BattleCalculate.CRITICAL_HURT_RATE;
                             }
                             //目标增加怒气  绝对防御状态目标不加反击怒气
                             if (!targets[i].CheckControl(BattleDef.EControlType.AbsoluteDefense) && !targets[i].CheckControl(BattleDef.EControlType.AddPassivityAnger))

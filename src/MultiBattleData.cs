@@ -196,7 +196,7 @@ namespace BattleSystem
             {
                 entry = _array.Value[i] as ErlArray;
                 // Server times are scaled by 5 to get frames, so a time of 12 gives frame 60.
-                _serverSynchroData[i] = new SynchroData(5 * (entry.Value[0] as ErlInt).Value);
+                _serverSynchroData[i] = new SynchroData(SynchroData.SERVER_FRAME_TO_CLIENT_FRAME * (entry.Value[0] as ErlInt).Value);
                 maxTime = Math.Max(_serverSynchroData[i].Frame, maxTime);
                 playerEntries = entry.Value[1] as ErlArray;
                 for (int j = 0; j < playerEntries.Value.Length; j++)

@@ -90,7 +90,7 @@ namespace BattleSystem
                 // InitBattleRole fills the base-class _attackers field through AddAttacker, so a
                 // fresh six-slot array is assigned first and then captured into _multiAttackers;
                 // reusing one array would make every team share the same slots.
-                _attackers = new BattleRole[6];
+                _attackers = new BattleRole[BattleRoleContainerData.FIGHT_LENGTH];
                 InitBattleRole(_multiAttackRoleDatas[i], true);
                 _multiAttackers.Add(_attackers);
                 // _currentGhostDatas and _attackerPowerPoints are filled in step with the attack
@@ -102,7 +102,7 @@ namespace BattleSystem
             _multiDefenses = new List<BattleRole[]>();
             for (int j = 0; j < defenseRoles.Count; j++)
             {
-                _defensers = new BattleRole[6];
+                _defensers = new BattleRole[BattleRoleContainerData.FIGHT_LENGTH];
                 InitBattleRole(_multiDefenseRoleDatas[j], false);
                 _multiDefenses.Add(_defensers);
                 _defenserPowerPoints.Add(0);
@@ -121,11 +121,11 @@ namespace BattleSystem
             if (_battleDataType == BattleDef.EBattleDataType.MultiPVEMulti)
             {
                 _isAttackerFirst = true;
-                for (int k = 0; k < 6; k++)
+                for (int k = 0; k < BattleRoleContainerData.FIGHT_LENGTH; k++)
                 {
                     AddActionList(_multiAttackers, k);
                 }
-                for (int t = 0; t < 6; t++)
+                for (int t = 0; t < BattleRoleContainerData.FIGHT_LENGTH; t++)
                 {
                     AddActionList(_multiDefenses, t);
                 }
@@ -894,7 +894,7 @@ namespace BattleSystem
         {
             // Transforming needs the team's power points at exactly 100, the cap set in
             // AddPowerPoint.
-            return battleRole.CanUseShapeChangeSkill() && GetPowerPoint(battleRole, battleRole.CampType) == 100;
+            return battleRole.CanUseShapeChangeSkill() && GetPowerPoint(battleRole, battleRole.CampType) == Max_POWER_POINT;
         }
 
         protected int GetPowerPoint(BattleRole role, BattleDef.ECampType campType)
@@ -921,13 +921,13 @@ namespace BattleSystem
             int index = GetBattleRoleTeamIndex(role, role.CampType);
             if (role.CampType == BattleDef.ECampType.eCampType_Attack)
             {
-                _defenserPowerPoints[_bossIndex] += 15;
-                _defenserPowerPoints[_bossIndex] = Math.Min(100, _defenserPowerPoints[_bossIndex]);
+                _defenserPowerPoints[_bossIndex] += PER_POWER_POINT;
+                _defenserPowerPoints[_bossIndex] = Math.Min(Max_POWER_POINT, _defenserPowerPoints[_bossIndex]);
             }
             else
             {
-                _attackerPowerPoints[index] += 15;
-                _attackerPowerPoints[index] = Math.Min(100, _attackerPowerPoints[index]);
+                _attackerPowerPoints[index] += PER_POWER_POINT;
+                _attackerPowerPoints[index] = Math.Min(Max_POWER_POINT, _attackerPowerPoints[index]);
                 if (index == _mineIndex)
                 {
                     _attackerPowerPoint = _attackerPowerPoints[index];

@@ -34,7 +34,7 @@ namespace BattleSystem
             // integer division.
             if (_synchroDatas.Count > 0)
             {
-                return (_synchroDatas[_synchroDatas.Count - 1].Frame / 5);
+                return (_synchroDatas[_synchroDatas.Count - 1].Frame / SynchroData.SERVER_FRAME_TO_CLIENT_FRAME);
             }
 
             return 0;

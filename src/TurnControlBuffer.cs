@@ -18,7 +18,7 @@ namespace BattleSystem
             // control onto.
             if (_config.useTimeType == useTimeType && attacker!=null)
             {
-                int randNum =  battleScene.Random.randomValue(0, 10001);
+                int randNum =  battleScene.Random.randomValue(0, BattleCalculate.RANDOM_MAX);
                 BattleLog.Debug(("UseBuffer:   index:" + randNum + "    " + battleScene.Frame));
                 TurnControlBufferConfig config = _config as TurnControlBufferConfig;
                 // A roll no greater than successProb succeeds, so a higher successProb gives a

@@ -94,7 +94,7 @@ namespace BattleSystem
                         {
                             // The roll is taken from the scene's random stream, so every target
                             // and buffer draws in a fixed order.
-                            var prob = battleScene.Random.randomValue(0, 10001);
+                            var prob = battleScene.Random.randomValue(0, BattleCalculate.RANDOM_MAX);
                             BattleLog.Debug("AddBuffer:   index:" + prob + "    " + battleScene.Frame +"    length:"+targets.Length);
                             // successProb is compared on a 0..10000 scale, so 10000 always
                             // succeeds and 5000 is about half.
