@@ -11,8 +11,7 @@ namespace BattleSystem
         /// </summary>
         public AISkillAction get()
         {
-            AISkillAction action = new AISkillAction(this);
-            return action;
+            return new AISkillAction(this);
         }
     }
 

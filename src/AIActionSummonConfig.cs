@@ -11,8 +11,7 @@ namespace BattleSystem
         /// </summary>
         public SummonAction get()
         {
-            SummonAction action = new SummonAction(this);
-            return action;
+            return new SummonAction(this);
         }
     }
 }

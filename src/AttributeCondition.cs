@@ -12,16 +12,16 @@ namespace BattleSystem
         {
             // addValue is split on '#': the first field is the attribute for target A and the
             // second for target B. If B is set, a second field is required or indexing throws.
-            string[] ints = _config.addValue.Split('#');
-            if (ints.Length > 0)
+            string[] fields = _config.addValue.Split('#');
+            if (fields.Length > 0)
             {
                 if (_chooseTargetA != null)
                 {
-                    _AIAttributeType = (eAttributeType)int.Parse(ints[0]);
+                    _AIAttributeType = (eAttributeType)int.Parse(fields[0]);
                 }
                 if (_chooseTargetB != null)
                 {
-                    _targetAttributeType = (eAttributeType)int.Parse(ints[1]);
+                    _targetAttributeType = (eAttributeType)int.Parse(fields[1]);
                 }
             }
 

@@ -7,7 +7,7 @@ namespace BattleSystem
         public RoleCountCondition(BattleRoleAIConditionConfig config)
             : base(config)
         {
-            string[] ints = _config.addValue.Split('#');
+            string[] fields = _config.addValue.Split('#');
         }
 
         /// <summary>
