@@ -273,8 +273,8 @@ namespace BattleSystem {
                 }
                 bullet.Target.ReduceHurt(HurtType,ref attackHurt);
                 bullet.Target.RemoveTimeOutShield();
-                // Damage is capped at current HP, so AllHurt and _battleParams.Hurt count only HP actually
-                // removed.
+                // Damage is capped at current HP, so AllHurt and _battleParams.Hurt count only HP
+                // actually removed.
                 if (attackHurt > bullet.Target.HP) {
                     attackHurt = bullet.Target.HP;
                 }
